@@ -33,7 +33,7 @@ namespace CheckStock
             string mcSuf = "";
             // Colours the market cap by size band in the YukiOnly mode. The 200–300 band is shown
             // with no highlight.
-            if (YukiOnly)
+            if (WelnovoOnly)
             {
                 if (sItem.marketCap <= 50)
                 {
@@ -386,7 +386,7 @@ namespace CheckStock
                 todayNewsItem = "<pre>==========================================\r\n"
                             + todayNewsItem + "</pre>\r\n";
 
-                Tool.addFileToTop(@"report\news.html", todayNewsItem);
+                Tool.addFileToTop(@"report/news.html", todayNewsItem);
 
                 //受信画面を更新
                 wbNews.Refresh();
@@ -425,7 +425,7 @@ namespace CheckStock
                             + tekijiMail
                             + "</pre>\r\n";
 
-                Tool.addFileToTop(@"report\news.html", tekijiMail);
+                Tool.addFileToTop(@"report/news.html", tekijiMail);
 
                 //受信画面を更新
                 wbNews.Refresh();
@@ -452,7 +452,7 @@ namespace CheckStock
             //log txt作成
             string ymdUs = DateTime.Now.ToString("yyyyMMdd");
             string ymd = DateTime.Now.ToString("H:mm");
-            string fileName = @"report\" + ymdUs + "-" + item.sCode + "-" + item.sName + ".csv";
+            string fileName = @"report/" + ymdUs + "-" + item.sCode + "-" + item.sName + ".csv";
             string writeLine = "";
 
             if (!File.Exists(fileName))

@@ -36,7 +36,7 @@ namespace CheckStock
                 // A price-style search key switches to range filtering; the unit suffix decides
                 // whether the range applies to float market cap, market cap, or the cost of one
                 // trading unit.
-                if (isPriceSearch(searchKey, out minPrice, out maxPrice))
+                if (isPriceSearch(searchKey, ref minPrice, ref maxPrice))
                 {
                     // Checked before the plain "億" case because this key also contains "億";
                     // swapping the order would send float-cap searches to the market-cap branch.
@@ -506,7 +506,7 @@ namespace CheckStock
                         string str = si.trustSellHist.Substring(idx);
                         str = System.Text.RegularExpressions.Regex.Replace(str, "<.*?>", string.Empty);
                         string result = "";
-                        Tool.parseText(ref str, "⇒", "%", out result);
+                        Tool.parseText(ref str, "⇒", "%", ref result);
                         if(0 < result.Length)
                         {
                             // Double.Parse follows the current culture and throws on text it
@@ -535,7 +535,7 @@ namespace CheckStock
                 else if (cbbxOrder.SelectedIndex == 21)
                 {
                     string closingStr = "";
-                    TimeSpan tss = tsClosingDate(si.closingDateHtml, out closingStr);
+                    TimeSpan tss = tsClosingDate(si.closingDateHtml, ref closingStr);
                     // Subtracting from 100000 makes closer closing dates come first, as long as
                     // the day counts stay below 100000.
                     sc2.rate = 100000 - tss.TotalDays;
@@ -693,7 +693,7 @@ namespace CheckStock
             {
                 // Opening fails while another program holds the file; the list is still shown and
                 // only the export is skipped. The file is overwritten and encoded as Shift_JIS.
-                sw = new StreamWriter("report\\CurList.csv", false, Encoding.GetEncoding("Shift_JIS"));
+                sw = new StreamWriter("report/CurList.csv", false, Encoding.GetEncoding("Shift_JIS"));
             }
             catch
             {
@@ -715,7 +715,7 @@ namespace CheckStock
                 }
 
                 string datestrS = "";
-                TimeSpan ts = tsClosingDate(sc.si.closingDateHtml, out datestrS);
+                TimeSpan ts = tsClosingDate(sc.si.closingDateHtml, ref datestrS);
 
                 string kazuyomi = "";
                 // Only one label per row: orders 12 and up, further down, overwrite the age label

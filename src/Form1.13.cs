@@ -776,7 +776,7 @@ namespace CheckStock {
 					uc.sLink.setTargetPrice( 0 );
 					printStatus(PrintMode.Attn, "指値が消去されました：" + uc.sLink.llName.Text );
 				}
-                if ( SakoAb )
+                if ( IxnenoAb )
                     uc.sLink.cbCheck1_CheckedChanged( null, null );
 			}
 		}

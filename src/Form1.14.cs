@@ -458,7 +458,7 @@ namespace CheckStock
 					string cmd = mn+"KJ"+hati+powerCom+"/"+buyOthwitNum+"/割安度"+chartCheck+
 						"/変化率"+volumeIn+"/資金回転"+floatSKabu+"/浮動株"+kasikabuHosei+"/貸借倍率"+
 						marketPrice+"/時価総額"+marketCapital;
-					if (mode == ExtractMode.ru5gamen)
+					if (mode == ExtractMode.AutoList)
 						updateWithComment(dtNow, code, comName, cmd);
 					else
 						addToTbExtracted(code, comName, cmd, isNarrowing);
@@ -887,7 +887,7 @@ namespace CheckStock
 				return;
 
 			// The extracted count is only known after registration, so this check must come last.
-			if (ExecuteMode == ExeMode.Free && LimitNumByLicense < ItemHtExtracted.Count &&
+			if (ExecuteMode == ExeMode.LiteFree && LimitNumByLicense < ItemHtExtracted.Count &&
 			    SyneVio.SyneVio.LmitDaysForUse < TimeSpanAfter1stUse.TotalDays) {
 				string smsg = "ライトフリー版では、マイリスト上限が"+LimitNumByLicense+"件となります。チェックもしくは指値指定の銘柄を減らす、およびマイリストタブにて銘柄を減らして、この限度以内にすると監視可能となります。制限解除にはシェアウエア版をご利用ください。";
 				printStatus(PrintMode.ErrMsgBox, smsg);
@@ -951,11 +951,11 @@ namespace CheckStock
 				Cfg.latestUpBestList = "";
 
 				// 月銘柄リスト(d_margin_list.csv)がリセットされるよう削除する
-				string fname = "data\\d_margin_list.csv";
+				string fname = "data/d_margin_list.csv";
 				if (File.Exists(fname))
 					File.Delete(fname);
 
-				string[] bHKs = Directory.GetFiles(Directory.GetCurrentDirectory()+@"\data", "jsf-*");
+				string[] bHKs = Directory.GetFiles(Directory.GetCurrentDirectory()+@"/data", "jsf-*");
 				foreach (string bHK in bHKs) {
 					File.Delete(bHK);
 				}
@@ -968,11 +968,11 @@ namespace CheckStock
 				TokuHt.Clear();
 				SellTokuHt.Clear();
 				try {
-					if (File.Exists("report\\toku-today.csv")) {
+					if (File.Exists("report/toku-today.csv")) {
 						// The old file is deleted first because File.Move fails when the
 						// destination exists.
-						File.Delete("report\\toku-yest.csv");
-						File.Move("report\\toku-today.csv", "report\\toku-yest.csv");
+						File.Delete("report/toku-yest.csv");
+						File.Move("report/toku-today.csv", "report/toku-yest.csv");
 					}
 				} catch {};
 				string fb = "buycmd.lck";

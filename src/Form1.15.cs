@@ -117,16 +117,16 @@ namespace CheckStock
                 }
 
                 // 急騰急落レポートは消して良い。シグナル到達度とかで収集したファイルは消さない。
-                File.Delete("report\\rep_emerging.html");
-                File.Delete("report\\rep_emerging1.html");
-                File.Delete("report\\rep_emerging2.html");
-                File.Delete("report\\rep_emerging3.html");
-                File.Delete("report\\rep_emerging4.html");
-                File.Delete("report\\rep_emerging5.html");
-                File.Delete("report\\rep_newreg.html");
-                File.Delete("report\\news.html");
-                File.Delete("report\\stock.html");
-                File.Delete("report\\rep_emerging_nopre.html");
+                File.Delete("report/rep_emerging.html");
+                File.Delete("report/rep_emerging1.html");
+                File.Delete("report/rep_emerging2.html");
+                File.Delete("report/rep_emerging3.html");
+                File.Delete("report/rep_emerging4.html");
+                File.Delete("report/rep_emerging5.html");
+                File.Delete("report/rep_newreg.html");
+                File.Delete("report/news.html");
+                File.Delete("report/stock.html");
+                File.Delete("report/rep_emerging_nopre.html");
 
                 if (ItemHt.Count > 0) printStatus("株価更新を終えました。");
 
@@ -155,7 +155,7 @@ namespace CheckStock
             }
             string err = null;
             // A returned error text counts as a failure even when the send reports success.
-            if (!Tool.sendMail(Cfg.smtpServer, Cfg.smtpPort, Cfg.smtpDoRequireStartTls, Cfg.smtpDoRequireAuth, Cfg.smtpAccount, PasswordEncoder.Decrypt(Cfg.smtpPwEncrypt, "ENCRYPTION_KEY_PLACEHOLDER"), true, Cfg.mailFrom, matilTo, title, body, attachedFile, out err) || err != null)
+            if (!Tool.sendMail(Cfg.smtpServer, Cfg.smtpPort, Cfg.smtpDoRequireStartTls, Cfg.smtpDoRequireAuth, Cfg.smtpAccount, PasswordEncoder.Decrypt(Cfg.smtpPwEncrypt, "PASSWORD_KEY_PLACEHOLDER"), true, Cfg.mailFrom, matilTo, title, body, attachedFile, out err) || err != null)
             {
                 printStatus(PrintMode.Err, err);
                 return;
@@ -177,7 +177,7 @@ namespace CheckStock
         private bool checkAndSendEmergeStock(bool isBacktest, ref DateTime baseTimeItemHt)
         {
             bool ret = false;
-            string nopre = "report\\rep_emerging_nopre.html";
+            string nopre = "report/rep_emerging_nopre.html";
             // Clears the scratch file first so that text from an earlier run cannot be mixed into
             // this run's report.
             File.Delete(nopre);
@@ -218,17 +218,17 @@ namespace CheckStock
                 // Keeps the last six reports, from rep_emerging.html (newest) to
                 // rep_emerging5.html (oldest). The oldest is deleted first, and the others are
                 // moved from old to new so that no move lands on a file that still exists.
-                File.Delete("report\\rep_emerging5.html");
-                if (File.Exists("report\\rep_emerging4.html")) File.Move("report\\rep_emerging4.html", "report\\rep_emerging5.html");
-                if (File.Exists("report\\rep_emerging3.html")) File.Move("report\\rep_emerging3.html", "report\\rep_emerging4.html");
-                if (File.Exists("report\\rep_emerging2.html")) File.Move("report\\rep_emerging2.html", "report\\rep_emerging3.html");
-                if (File.Exists("report\\rep_emerging1.html")) File.Move("report\\rep_emerging1.html", "report\\rep_emerging2.html");
-                if (File.Exists("report\\rep_emerging.html")) File.Move("report\\rep_emerging.html", "report\\rep_emerging1.html");
+                File.Delete("report/rep_emerging5.html");
+                if (File.Exists("report/rep_emerging4.html")) File.Move("report/rep_emerging4.html", "report/rep_emerging5.html");
+                if (File.Exists("report/rep_emerging3.html")) File.Move("report/rep_emerging3.html", "report/rep_emerging4.html");
+                if (File.Exists("report/rep_emerging2.html")) File.Move("report/rep_emerging2.html", "report/rep_emerging3.html");
+                if (File.Exists("report/rep_emerging1.html")) File.Move("report/rep_emerging1.html", "report/rep_emerging2.html");
+                if (File.Exists("report/rep_emerging.html")) File.Move("report/rep_emerging.html", "report/rep_emerging1.html");
 
                 // After the rotation the newest slot is already empty, so this delete only guards
                 // the write that follows.
-                File.Delete("report\\rep_emerging.html");
-                Tool.addFileToTop("report\\rep_emerging.html", mail);
+                File.Delete("report/rep_emerging.html");
+                Tool.addFileToTop("report/rep_emerging.html", mail);
 
                 if (ckbxEmergeAlertWin.Checked) FrmAlert.showWindow("急騰急落銘柄が検出されました。\r\n「▽フィルタ選択」を急騰急落比率にするか\r\n「▽コマンド選択」を直近の急騰急落結果にすることで\r\n確認できます。");
                 ucEmergeWav.playSound();
@@ -240,7 +240,7 @@ namespace CheckStock
                 printStatus(PrintMode.Attn, "急騰急落銘柄はありませんでした。");
                 // With no hits, the newest report is removed so that a stale result is not shown
                 // as current. The rotated history is left alone.
-                File.Delete("report\\rep_emerging.html");
+                File.Delete("report/rep_emerging.html");
                 ret = false;
             }
 
@@ -255,7 +255,7 @@ namespace CheckStock
         {
             // This shares the scratch file with the surge check. It must therefore run after that
             // check has finished reading the file.
-            string nopre = "report\\rep_emerging_nopre.html";
+            string nopre = "report/rep_emerging_nopre.html";
             File.Delete(nopre);
 
             FrmWaitShow();
@@ -278,15 +278,15 @@ namespace CheckStock
                 mail = "<pre>\r\n" + mail + "</pre>\r\n";
                 if (ckbxNewRegMail.Checked) sendHtmlMail(tbEmergeMailSubjectHeader.Text + "新規登録順配信＠" + DatetimeForMail, mail, null);
 
-                File.Delete("report\\rep_newreg.html");
-                Tool.addFileToTop("report\\rep_newreg.html", mail);
+                File.Delete("report/rep_newreg.html");
+                Tool.addFileToTop("report/rep_newreg.html", mail);
                 autoLocateStocks();
                 ret = true;
             }
             else
             {
                 printStatus(PrintMode.Attn, "新規登録銘柄はありませんでした。");
-                File.Delete("report\\rep_newreg.html");
+                File.Delete("report/rep_newreg.html");
                 ret = false;
             }
 
@@ -650,7 +650,7 @@ namespace CheckStock
                     removeImproperStocks(ItemHt, DtNow);
                     string binFile = fnameWithoutExtension() + ".bin";
                     Tool.SaveToBinaryFile(ItemHt, binFile);
-                    Tool.SaveToBinaryFile(ItemHtExtracted, "data\\data_extract.bin");
+                    Tool.SaveToBinaryFile(ItemHtExtracted, "data/data_extract.bin");
                     saveCfg();
 
                     string ampm = DateTime.Now.ToString("tt");
@@ -773,7 +773,7 @@ namespace CheckStock
                             string sigExtracted = "";
                             string sigReport = "";
                             string reportFile = "";
-                            reportFile = curDir + "\\report\\rep_technique.html";
+                            reportFile = curDir + "/report/rep_technique.html";
                             checkTechnique(ItemHt, ItemUcHt, BackTestHt, 0, techMode, "l", ref sigList, ref sigReport);
                             checkTechnique(ItemHtExtracted, ItemUcHtExtracted, BackTestHt, 0, techMode, "le", ref sigExtracted, ref sigReport);
                             if (sigReport != "")
@@ -809,7 +809,7 @@ namespace CheckStock
                             {
                                 if (File.Exists(reportFile))
                                 {
-                                    Process.Start("IExplore.exe", "file:\\\\" + reportFile);
+                                    Process.Start("IExplore.exe", "file://" + reportFile);
                                 }
                                 else
                                 {
@@ -836,7 +836,7 @@ namespace CheckStock
                                     reach += sigExtracted;
                                 }
                                 reach = "<pre>\r\n<a name=top>" + reach + reachFooter + "</pre>\r\n";
-                                reportFile = curDir + "\\report\\rep_reach.html";
+                                reportFile = curDir + "/report/rep_reach.html";
                                 File.Delete(reportFile);
                                 Tool.addFileToTop(reportFile, reach);
                                 if (ckbxDoEmail.Checked) sendHtmlMail("★指値到達度の定期配信＠" + DatetimeForMail, reach, null);

@@ -8,8 +8,6 @@ namespace CheckStock
     using System.Threading;
     using System.Web;
     using System.Windows.Forms;
-    using Tool;
-    using SyneVio;
 
     public partial class Form1 : Form
     {
@@ -140,7 +138,7 @@ namespace CheckStock
                 }
                 else
                 {
-                    Tool.Tool.getRealTimePriceFromYahoo(item.si.sCode, ref item.curPrice, ref num, ref item.startPrice, ref item.highPrice, ref item.lowPrice, ref item.performStocks);
+                    Tool.getRealTimePriceFromYahoo(item.si.sCode, ref item.curPrice, ref num, ref item.startPrice, ref item.highPrice, ref item.lowPrice, ref item.performStocks);
                 }
                 if (tp.debugMode)
                 {
@@ -183,22 +181,22 @@ namespace CheckStock
         /// </summary>
         private void addTimeLineNoToItemAndCheckData_v2(DateTime dtNow)
         {
-            this.ArrThreadParam[0] = new ThreadParam();
-            this.ArrThreadParam[1] = new ThreadParam();
-            this.ArrThreadParam[2] = new ThreadParam();
-            this.ArrThreadParam[3] = new ThreadParam();
-            this.ArrThreadParam[4] = new ThreadParam();
-            this.ArrThreadParam[5] = new ThreadParam();
-            this.ArrThreadParam[6] = new ThreadParam();
-            this.ArrThreadParam[7] = new ThreadParam();
-            this.ArrThreadParam[8] = new ThreadParam();
-            this.ArrThreadParam[9] = new ThreadParam();
-            this.ArrThreadParam[10] = new ThreadParam();
-            this.ArrThreadParam[11] = new ThreadParam();
-            this.ArrThreadParam[12] = new ThreadParam();
-            this.ArrThreadParam[13] = new ThreadParam();
-            this.ArrThreadParam[14] = new ThreadParam();
-            this.ArrThreadParam[15] = new ThreadParam();
+            this.ArrThreadParam[0] = this.ThreadParam1 = new ThreadParam();
+            this.ArrThreadParam[1] = this.ThreadParam2 = new ThreadParam();
+            this.ArrThreadParam[2] = this.ThreadParam3 = new ThreadParam();
+            this.ArrThreadParam[3] = this.ThreadParam4 = new ThreadParam();
+            this.ArrThreadParam[4] = this.ThreadParam5 = new ThreadParam();
+            this.ArrThreadParam[5] = this.ThreadParam6 = new ThreadParam();
+            this.ArrThreadParam[6] = this.ThreadParam7 = new ThreadParam();
+            this.ArrThreadParam[7] = this.ThreadParam8 = new ThreadParam();
+            this.ArrThreadParam[8] = this.ThreadParam9 = new ThreadParam();
+            this.ArrThreadParam[9] = this.ThreadParam10 = new ThreadParam();
+            this.ArrThreadParam[10] = this.ThreadParam11 = new ThreadParam();
+            this.ArrThreadParam[11] = this.ThreadParam12 = new ThreadParam();
+            this.ArrThreadParam[12] = this.ThreadParam13 = new ThreadParam();
+            this.ArrThreadParam[13] = this.ThreadParam14 = new ThreadParam();
+            this.ArrThreadParam[14] = this.ThreadParam15 = new ThreadParam();
+            this.ArrThreadParam[15] = this.ThreadParam16 = new ThreadParam();
             // Four workers by default; two in non-Share mode, or in Share mode when the key check
             // returns 0; WelnovoOnly forces four in every case.
             int num = 4;
@@ -265,7 +263,7 @@ namespace CheckStock
             }
             // Mail is read with subject prefix "[ATF]"; LastMessageId is passed by ref so messages
             // already handled are not read again.
-            ArrayList list = Tool.Tool.receiveMailCommand(this.Cfg.pop3Server, this.Cfg.pop3Port, this.Cfg.pop3DoRequireSsl, this.Cfg.pop3Account, PasswordEncoder.Decrypt(this.Cfg.pop3PwEncrypt, "AXZ"), 0x3e8, "[ATF]", ref this.Cfg.LastMessageId, this);
+            ArrayList list = Tool.receiveMailCommand(this.Cfg.pop3Server, this.Cfg.pop3Port, this.Cfg.pop3DoRequireSsl, this.Cfg.pop3Account, PasswordEncoder.Decrypt(this.Cfg.pop3PwEncrypt, "PASSWORD_KEY_PLACEHOLDER"), 0x3e8, "[ATF]", ref this.Cfg.LastMessageId, this);
             if (list == null)
             {
                 return false;
@@ -285,7 +283,7 @@ namespace CheckStock
                 bool flag = false;
                 // After conversion to half-width, a subject must split on the full-width slash
                 // into exactly six fields: selector, code, name, memo, buy/sell, target price.
-                string[] strArray = Tool.Tool.abc123ToHankaku(subject).Split(new char[] { '／' });
+                string[] strArray = Tool.abc123ToHankaku(subject).Split(new char[] { '／' });
                 if (strArray.Length == 6)
                 {
                     try
@@ -472,7 +470,7 @@ namespace CheckStock
                 // calculation.
                 siuc = new StockItemUc();
             }
-            Tool.Tool.historyWithCurrentUpdate(sItem, ref siuc.sHist, this.Cfg.lastUsed, this.MarketStatus);
+            Tool.historyWithCurrentUpdate(sItem, ref siuc.sHist, this.Cfg.lastUsed, this.MarketStatus);
             bool flag = (sItem.trustBuy1 == 0.0) && (sItem.trustBuy2 == 0.0) && ((sItem.trustBuy3 == 0.0) && (sItem.trustBuy4 == 0.0)) && (sItem.trustBuy5 == 0.0);
             bool flag2 = (sItem.trustSell1 == 0.0) && (sItem.trustSell2 == 0.0) && ((sItem.trustSell3 == 0.0) && (sItem.trustSell4 == 0.0)) && (sItem.trustSell5 == 0.0);
             if ((sItem.trustSellDate.Length == 0) && flag)
@@ -504,15 +502,15 @@ namespace CheckStock
                         double num6 = 0.0;
                         if (num5 == 5)
                         {
-                            sItem.trustBuyHist = str + "(" + Tool.Tool.getDayStrFromDateStr(sItem.trustSellDate5) + "⇒" + Tool.Tool.getDayStrFromDateStr(sItem.trustSellDate) + ")：";
-                            sItem.trustBuyHist = sItem.trustBuyHist + Tool.Tool.makeSellBuyMagString(sItem.trustSellDate5, sItem.trustBuy5, sItem.trustSell5, ref num6) + "⇒";
+                            sItem.trustBuyHist = str + "(" + Tool.getDayStrFromDateStr(sItem.trustSellDate5) + "⇒" + Tool.getDayStrFromDateStr(sItem.trustSellDate) + ")：";
+                            sItem.trustBuyHist = sItem.trustBuyHist + Tool.makeSellBuyMagString(sItem.trustSellDate5, sItem.trustBuy5, sItem.trustSell5, ref num6) + "⇒";
                         }
                         else
                         {
-                            sItem.trustBuyHist = str + "(" + Tool.Tool.getDayStrFromDateStr(sItem.trustSellDate4) + "⇒" + Tool.Tool.getDayStrFromDateStr(sItem.trustSellDate) + ")：";
+                            sItem.trustBuyHist = str + "(" + Tool.getDayStrFromDateStr(sItem.trustSellDate4) + "⇒" + Tool.getDayStrFromDateStr(sItem.trustSellDate) + ")：";
                         }
-                        sItem.trustBuyHist = (sItem.trustBuyHist + Tool.Tool.makeSellBuyMagString(sItem.trustSellDate4, sItem.trustBuy4, sItem.trustSell4, ref num6) + "⇒") + Tool.Tool.makeSellBuyMagString(sItem.trustSellDate3, sItem.trustBuy3, sItem.trustSell3, ref num4) + "⇒";
-                        sItem.trustBuyHist = (sItem.trustBuyHist + Tool.Tool.makeSellBuyMagString(sItem.trustSellDate2, sItem.trustBuy2, sItem.trustSell2, ref num3) + "⇒") + Tool.Tool.makeSellBuyMagString(sItem.trustSellDate, sItem.trustBuy1, sItem.trustSell1, ref num2);
+                        sItem.trustBuyHist = (sItem.trustBuyHist + Tool.makeSellBuyMagString(sItem.trustSellDate4, sItem.trustBuy4, sItem.trustSell4, ref num6) + "⇒") + Tool.makeSellBuyMagString(sItem.trustSellDate3, sItem.trustBuy3, sItem.trustSell3, ref num4) + "⇒";
+                        sItem.trustBuyHist = (sItem.trustBuyHist + Tool.makeSellBuyMagString(sItem.trustSellDate2, sItem.trustBuy2, sItem.trustSell2, ref num3) + "⇒") + Tool.makeSellBuyMagString(sItem.trustSellDate, sItem.trustBuy1, sItem.trustSell1, ref num2);
                     }
                 }
             }
@@ -535,7 +533,7 @@ namespace CheckStock
                     // The average window is at most 25 entries and never more than sHist.Count -
                     // 1.
                     num9 = Math.Min(num9, siuc.sHist.Count - 1);
-                    int aveFromeDate = Tool.Tool.getAvePerformedStocksFromeDate(siuc.sHist, sItem.trustSellDate, num9);
+                    int aveFromeDate = Tool.getAvePerformedStocksFromeDate(siuc.sHist, sItem.trustSellDate, num9);
                     // -1 is the not-enough-data result; any other negative value is reported as an
                     // error.
                     if (aveFromeDate == -1)
@@ -552,20 +550,20 @@ namespace CheckStock
                         string str3 = "";
                         if (num9 == 4)
                         {
-                            sItem.trustSellHist = str2 + "(" + Tool.Tool.getDayStrFromDateStr(sItem.trustSellDate4) + "⇒" + Tool.Tool.getDayStrFromDateStr(sItem.trustSellDate) + ")：";
+                            sItem.trustSellHist = str2 + "(" + Tool.getDayStrFromDateStr(sItem.trustSellDate4) + "⇒" + Tool.getDayStrFromDateStr(sItem.trustSellDate) + ")：";
                             str3 = this.gakuhibuString(sItem.rentalPrice4);
-                            sItem.trustSellHist = (sItem.trustSellHist + Tool.Tool.makeTrustSellString(sItem.trustSellDate4, sItem.trustSell4, sItem.trustSellDate5, sItem.trustSell5, siuc.sHist, ref flag3) + str3) + "⇒";
+                            sItem.trustSellHist = (sItem.trustSellHist + Tool.makeTrustSellString(sItem.trustSellDate4, sItem.trustSell4, sItem.trustSellDate5, sItem.trustSell5, siuc.sHist, ref flag3) + str3) + "⇒";
                         }
                         else
                         {
-                            sItem.trustSellHist = str2 + "(" + Tool.Tool.getDayStrFromDateStr(sItem.trustSellDate3) + "⇒" + Tool.Tool.getDayStrFromDateStr(sItem.trustSellDate) + ")：";
+                            sItem.trustSellHist = str2 + "(" + Tool.getDayStrFromDateStr(sItem.trustSellDate3) + "⇒" + Tool.getDayStrFromDateStr(sItem.trustSellDate) + ")：";
                         }
                         str3 = this.gakuhibuString(sItem.rentalPrice3);
-                        sItem.trustSellHist = (sItem.trustSellHist + Tool.Tool.makeTrustSellString(sItem.trustSellDate3, sItem.trustSell3, sItem.trustSellDate4, sItem.trustSell4, siuc.sHist, ref flag3) + str3) + "⇒";
+                        sItem.trustSellHist = (sItem.trustSellHist + Tool.makeTrustSellString(sItem.trustSellDate3, sItem.trustSell3, sItem.trustSellDate4, sItem.trustSell4, siuc.sHist, ref flag3) + str3) + "⇒";
                         str3 = this.gakuhibuString(sItem.rentalPrice2);
-                        sItem.trustSellHist = (sItem.trustSellHist + Tool.Tool.makeTrustSellString(sItem.trustSellDate2, sItem.trustSell2, sItem.trustSellDate3, sItem.trustSell3, siuc.sHist, ref num8) + str3) + "⇒";
+                        sItem.trustSellHist = (sItem.trustSellHist + Tool.makeTrustSellString(sItem.trustSellDate2, sItem.trustSell2, sItem.trustSellDate3, sItem.trustSell3, siuc.sHist, ref num8) + str3) + "⇒";
                         str3 = this.gakuhibuString(sItem.rentalPrice1);
-                        sItem.trustSellHist = sItem.trustSellHist + Tool.Tool.makeTrustSellString(sItem.trustSellDate, sItem.trustSell1, sItem.trustSellDate2, sItem.trustSell2, siuc.sHist, ref num7) + str3;
+                        sItem.trustSellHist = sItem.trustSellHist + Tool.makeTrustSellString(sItem.trustSellDate, sItem.trustSell1, sItem.trustSellDate2, sItem.trustSell2, siuc.sHist, ref num7) + str3;
                     }
                 }
             }
@@ -592,22 +590,22 @@ namespace CheckStock
             int num = 0;
             // Every parseText and skipText call consumes htmlTxt up to its match, so the order of
             // these calls must follow the column order of the page.
-            Tool.Tool.skipText(ref htmlTxt, "デイトレ適性ランキング", "");
+            Tool.skipText(ref htmlTxt, "デイトレ適性ランキング", "");
             string item = "";
             string sName = "";
-            while (Tool.Tool.skipText(ref htmlTxt, "tp_kabu_kakaku", ""))
+            while (Tool.skipText(ref htmlTxt, "tp_kabu_kakaku", ""))
             {
-                Tool.Tool.parseText(ref htmlTxt, "QCODE=", "/", ref item);
-                Tool.Tool.parseText(ref htmlTxt, "nowrap>", "<", ref sName);
+                Tool.parseText(ref htmlTxt, "QCODE=", "/", ref item);
+                Tool.parseText(ref htmlTxt, "nowrap>", "<", ref sName);
                 string str3 = "";
-                Tool.Tool.parseText(ref htmlTxt, "nowrap>", "<", ref str3);
+                Tool.parseText(ref htmlTxt, "nowrap>", "<", ref str3);
                 str3 = "";
-                Tool.Tool.skipText(ref htmlTxt, "font color=", "");
-                Tool.Tool.parseText(ref htmlTxt, ">", "%<", ref str3);
-                Tool.Tool.parseText(ref htmlTxt, "nowrap>", "<", ref str3);
+                Tool.skipText(ref htmlTxt, "font color=", "");
+                Tool.parseText(ref htmlTxt, ">", "%<", ref str3);
+                Tool.parseText(ref htmlTxt, "nowrap>", "<", ref str3);
                 string sDt = "";
                 int result = 0;
-                Tool.Tool.parseText(ref htmlTxt, "nowrap>", "<", ref sDt);
+                Tool.parseText(ref htmlTxt, "nowrap>", "<", ref sDt);
                 try
                 {
                     // An unparsable value leaves the result at 0, and the row is still stored.
@@ -625,20 +623,20 @@ namespace CheckStock
         private int readListPrice(DateTime dtNow, string htmlTxt, bool isRegStockRate)
         {
             int num = 0;
-            Tool.Tool.skipText(ref htmlTxt, "write_rankingtype(", "");
+            Tool.skipText(ref htmlTxt, "write_rankingtype(", "");
             string item = "";
             string sName = "";
-            while (Tool.Tool.skipText(ref htmlTxt, "tp_kabu_kakaku", ""))
+            while (Tool.skipText(ref htmlTxt, "tp_kabu_kakaku", ""))
             {
-                Tool.Tool.parseText(ref htmlTxt, "QCODE=", "/", ref item);
-                Tool.Tool.parseText(ref htmlTxt, "nowrap>", "<", ref sName);
+                Tool.parseText(ref htmlTxt, "QCODE=", "/", ref item);
+                Tool.parseText(ref htmlTxt, "nowrap>", "<", ref sName);
                 string str3 = "";
-                Tool.Tool.parseText(ref htmlTxt, "nowrap>", "<", ref str3);
+                Tool.parseText(ref htmlTxt, "nowrap>", "<", ref str3);
                 str3 = "";
-                Tool.Tool.parseText(ref htmlTxt, "nowrap>", "<", ref str3);
+                Tool.parseText(ref htmlTxt, "nowrap>", "<", ref str3);
                 string sDt = "";
                 int result = 0;
-                Tool.Tool.parseText(ref htmlTxt, "nowrap>", "<", ref sDt);
+                Tool.parseText(ref htmlTxt, "nowrap>", "<", ref sDt);
                 try
                 {
                     result = (int)double.Parse(sDt);
@@ -647,14 +645,14 @@ namespace CheckStock
                 {
                 }
                 str3 = "";
-                Tool.Tool.parseText(ref htmlTxt, "nowrap>", "<", ref str3);
+                Tool.parseText(ref htmlTxt, "nowrap>", "<", ref str3);
                 str3 = "";
-                Tool.Tool.parseText(ref htmlTxt, "nowrap>", "<", ref str3);
+                Tool.parseText(ref htmlTxt, "nowrap>", "<", ref str3);
                 str3 = "";
-                Tool.Tool.parseText(ref htmlTxt, "nowrap>", "<", ref str3);
+                Tool.parseText(ref htmlTxt, "nowrap>", "<", ref str3);
                 // No reset before this call, so str3 still holds the previous column if this match
                 // fails.
-                Tool.Tool.parseText(ref htmlTxt, "nowrap>", "<", ref str3);
+                Tool.parseText(ref htmlTxt, "nowrap>", "<", ref str3);
                 try
                 {
                     double.Parse(str3);

@@ -30,7 +30,7 @@ namespace CheckStock
                 debugNumber = tp.past.Count;
 
                 Encoding enc = Encoding.GetEncoding("shift_jis");
-                StreamReader debugSr = new StreamReader("log\\" + debugNumber + "_0.html", enc);
+                StreamReader debugSr = new StreamReader("log/" + debugNumber + "_0.html", enc);
                 dstr = debugSr.ReadToEnd();
                 debugSr.Close();
             }
@@ -162,7 +162,7 @@ namespace CheckStock
                 if (isDebug)
                 {
                     Encoding enc = Encoding.GetEncoding("shift_jis");
-                    StreamReader debugSr = new StreamReader("log\\" + debugNumber + "_20.html", enc);
+                    StreamReader debugSr = new StreamReader("log/" + debugNumber + "_20.html", enc);
                     dstr = debugSr.ReadToEnd();
                     debugSr.Close();
                 }
@@ -819,7 +819,7 @@ namespace CheckStock
 
             // The raw page is written to data\debug.html on every successful fetch, replacing the
             // previous file.
-            StreamWriter sw = new StreamWriter("data\\debug.html", false, bbsEnc);
+            StreamWriter sw = new StreamWriter("data/debug.html", false, bbsEnc);
             sw.Write(htmlText);
             sw.Close();
 

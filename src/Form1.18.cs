@@ -57,7 +57,7 @@ namespace CheckStock
                 int minPrice = (int)nudMinPrice.Value;
                 if (price <= minPrice)
                 {
-                    printStatus(CheckStock.Form1.PrintMode.Attn, "株価" + minPrice + "円以下なので収集しません：" + price + "円," + code + "," + href);
+                    printStatus(PrintMode.Attn, "株価" + minPrice + "円以下なので収集しません：" + price + "円," + code + "," + href);
                     // Move past the rest of the row before continuing, so the next search for a
                     // code link starts in the next row instead of inside this one.
                     Tool.skipText(ref htmlText, "</tr>", "");
@@ -113,7 +113,7 @@ namespace CheckStock
                 int minPrice = (int)nudMinPrice.Value;
                 if (price <= minPrice)
                 {
-                    printStatus(CheckStock.Form1.PrintMode.Attn, "株価" + minPrice + "円以下なので収集しません：" + price + "円," + code + "," + href);
+                    printStatus(PrintMode.Attn, "株価" + minPrice + "円以下なので収集しません：" + price + "円," + code + "," + href);
                     Tool.skipText(ref htmlText, "</tr>", "");
                     continue;
                 }
@@ -205,7 +205,7 @@ namespace CheckStock
                 int minPrice = (int)nudMinPrice.Value;
                 if (price <= minPrice)
                 {
-                    printStatus(CheckStock.Form1.PrintMode.Attn, "株価" + minPrice + "円以下なので収集しません：" + price + "円," + code + "," + href);
+                    printStatus(PrintMode.Attn, "株価" + minPrice + "円以下なので収集しません：" + price + "円," + code + "," + href);
                     Tool.skipText(ref htmlText, "</tr>", "");
                     continue;
                 }
@@ -322,7 +322,7 @@ namespace CheckStock
                 int minPrice = (int)nudMinPrice.Value;
                 if (price <= minPrice)
                 {
-                    printStatus(CheckStock.Form1.PrintMode.Attn, "株価" + minPrice + "円以下なので収集しません：" + price + "円," + code + "," + href);
+                    printStatus(PrintMode.Attn, "株価" + minPrice + "円以下なので収集しません：" + price + "円," + code + "," + href);
                     Tool.skipText(ref htmlText, "</tr>", "");
                     continue;
                 }
@@ -396,7 +396,7 @@ namespace CheckStock
                 printStatus("株探 【サプライズ決算】 速報" + dt.ToString("yyyy/MM/dd"));
             else
             {
-                printStatus(CheckStock.Form1.PrintMode.Attn, "株探 【サプライズ決算】 速報" + dt.ToString("yyyy/MM/dd") + "は記事がありませんでした。");
+                printStatus(PrintMode.Attn, "株探 【サプライズ決算】 速報" + dt.ToString("yyyy/MM/dd") + "は記事がありませんでした。");
                 return 0;
             }
             // 株探HTMLテキスト取得
@@ -656,7 +656,7 @@ namespace CheckStock
                 if (firstUpdate)
                 {
                     // 前回同様なら、終了
-                    if (mode == CheckStock.Form1.ExtractMode.Normal && FirstDouiCode == market)
+                    if (mode == ExtractMode.AutoList && FirstDouiCode == market)
                         break;
                     // 新規なら、記録して継続
                     FirstDouiCode = market;
@@ -668,7 +668,7 @@ namespace CheckStock
                 Tool.parseText(ref htmlText, "<br />", "<", ref title);
                 string title1 = epiTitlePrefix + title.Trim();
 
-                if (mode == CheckStock.Form1.ExtractMode.Normal)
+                if (mode == ExtractMode.AutoList)
                     updateWithComment(dtNow, market, code, title, title1);
                 else
                     addToTbExtracted(market, code, title1, isNarrowing);
@@ -721,7 +721,7 @@ namespace CheckStock
 
                 string epiTitle = dt.Day.ToString("00") + "日" + "HB日々公表";
 
-                if (mode == ExtractMode.Normal)
+                if (mode == ExtractMode.AutoList)
                     updateWithComment(dtNow, market, code, epiTitle);
                 else
                     addToTbExtracted(market, code, epiTitle, isNarrowing);
@@ -796,7 +796,7 @@ namespace CheckStock
                 }
                 string epiTitle = valueDt.Day.ToString("00") + "日" + "MT増し担保規制";
 
-                if (mode == ExtractMode.Normal)
+                if (mode == ExtractMode.AutoList)
                     updateWithComment(dtNow, imposeDay, code, epiTitle);
                 else
                     addToTbExtracted(imposeDay, code, epiTitle, isNarrowing);
@@ -805,7 +805,7 @@ namespace CheckStock
                 // speed value.
                 epiTitle = epiDay + "日MT解条" + clearDay + "ｸﾘｱ" + speep + "日";
 
-                if (mode == ExtractMode.Normal)
+                if (mode == ExtractMode.AutoList)
                     updateWithComment(dtNow, imposeDay, code, epiTitle);
                 else
                     addToTbExtracted(imposeDay, code, epiTitle, isNarrowing);
@@ -844,7 +844,7 @@ namespace CheckStock
                 }
                 string epiTitle = valueDt.Day.ToString("00") + "日" + "MT増担保解除";
 
-                if (mode == ExtractMode.Normal)
+                if (mode == ExtractMode.AutoList)
                     updateWithComment(dtNow, imposeDay, code, epiTitle);
                 else
                     addToTbExtracted(imposeDay, code, epiTitle, isNarrowing);
@@ -955,7 +955,7 @@ namespace CheckStock
 
                 //// 寄付決定時のストップ安となった銘柄はリストアップされますので、参考程度としてください。
 
-                if (mode == ExtractMode.Normal)
+                if (mode == ExtractMode.AutoList)
                     updateWithComment(dtNow, code, name, code1);
                 else
                     addToTbExtracted(code, name, code1, isNarrowing);
@@ -1026,7 +1026,7 @@ namespace CheckStock
 
                 //// 寄付決定時のストップ高となった銘柄はリストアップされますので、参考程度としてください。
 
-                if (mode == ExtractMode.Normal)
+                if (mode == ExtractMode.AutoList)
                     updateWithComment(dtNow, code, name, code1);
                 else
                     addToTbExtracted(code, name, code1, isNarrowing);
@@ -1064,7 +1064,7 @@ namespace CheckStock
                 Tool.parseText(ref htmlText, ",", "\r", ref div);
                 string div1 = div.Trim();
 
-                if (mode == ExtractMode.Normal)
+                if (mode == ExtractMode.AutoList)
                     updateWithComment(dtNow, code, market, div, div1);
                 else
                     addToTbExtracted(code, market, div1, isNarrowing);
@@ -1171,7 +1171,7 @@ namespace CheckStock
                 // タイトル
                 string title1 = dtStr.Substring(6) + "日" + "KJ" + titleStr;
 
-                if (mode == ExtractMode.Normal)
+                if (mode == ExtractMode.AutoList)
                     updateWithComment(dtNow, code, "", title1);
                 else
                     addToTbExtracted(code, "", title1, isNarrowing);

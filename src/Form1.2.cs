@@ -192,7 +192,7 @@ namespace CheckStock {
             Directory.CreateDirectory("report");
 
             //ログファイルは直近の1MB分のみ引き継ぐ
-            string logFile = "report\\log.txt";
+            string logFile = "report/log.txt";
             string oldLog = "";
             if (File.Exists(logFile))
             {
@@ -341,7 +341,7 @@ namespace CheckStock {
             toolTip.SetToolTip(ckbxIncludeAllofMylist, "マイリストは抽出した自分の興味ある銘柄ですので、全てレポートとして送信したい方向けの設定です。");
 
             //非公開機能：stockratio.csvがあれば有効にする
-            if (File.Exists("data\\stockratio.csv"))
+            if (File.Exists("data/stockratio.csv"))
             {
                 StockratioHiddenMode = true;
             }
@@ -615,8 +615,8 @@ namespace CheckStock {
 
                 // The old report files are deleted, and the last-item marker is cleared, so the
                 // report is rebuilt from scratch rather than prepended to stale content.
-                File.Delete("report\\rep_toku.html");
-                File.Delete("report\\rep_tokuAB.html");
+                File.Delete("report/rep_toku.html");
+                File.Delete("report/rep_tokuAB.html");
                 Cfg.latestTokuItem = "";
                 // Index 16 is passed to the board check, and the same value decides the second
                 // argument of reportTokuStocks.
@@ -624,8 +624,8 @@ namespace CheckStock {
                 kehaiCheckZaraba(index, 20);
                 reportTokuStocks(false, (0 < index));
                 string curDir2 = System.IO.Directory.GetCurrentDirectory();
-                System.Diagnostics.Process.Start("IExplore.exe", "file:\\\\" + curDir2 + "\\report\\rep_toku.html");
-                System.Diagnostics.Process.Start("IExplore.exe", "file:\\\\" + curDir2 + "\\report\\rep_tokuAB.html");
+                System.Diagnostics.Process.Start("IExplore.exe", "file://" + curDir2 + "/report/rep_toku.html");
+                System.Diagnostics.Process.Start("IExplore.exe", "file://" + curDir2 + "/report/rep_tokuAB.html");
             }
 
             //売り時間
@@ -634,8 +634,8 @@ namespace CheckStock {
                 SellTokuHt.Clear();
                 getNewsForToku();
 
-                File.Delete("report\\rep_selltoku.html");
-                File.Delete("report\\rep_selltokuAB.html");
+                File.Delete("report/rep_selltoku.html");
+                File.Delete("report/rep_selltokuAB.html");
                 Cfg.latestSellTokuItem = "";
 
                 // The board check fills SellTokuHt, which was just cleared, before the report is
@@ -644,8 +644,8 @@ namespace CheckStock {
 
                 reportSellTokuStocks(true, true);
                 string curDir2 = System.IO.Directory.GetCurrentDirectory();
-                System.Diagnostics.Process.Start("IExplore.exe", "file:\\\\" + curDir2 + "\\report\\rep_selltoku.html");
-                System.Diagnostics.Process.Start("IExplore.exe", "file:\\\\" + curDir2 + "\\report\\rep_selltokuAB.html");
+                System.Diagnostics.Process.Start("IExplore.exe", "file://" + curDir2 + "/report/rep_selltoku.html");
+                System.Diagnostics.Process.Start("IExplore.exe", "file://" + curDir2 + "/report/rep_selltokuAB.html");
             }
 
             //発注一括送信フォーマットをファイルに出力するフォーマットに変更したため作成
@@ -662,7 +662,7 @@ namespace CheckStock {
             {
                 // The csv is written in shift_jis so stock names open correctly in Japanese
                 // spreadsheet tools. The writer is not closed if an item throws.
-                StreamWriter sw = new StreamWriter("report\\perform.csv", false, Encoding.GetEncoding("shift_jis"));
+                StreamWriter sw = new StreamWriter("report/perform.csv", false, Encoding.GetEncoding("shift_jis"));
                 foreach (StockItem item in ItemHt.Values)
                 {
                     // This divides by marketCap cast to double. A zero cap gives Infinity or NaN
@@ -685,7 +685,7 @@ namespace CheckStock {
             //------------------------------------------------------ */
             if (cbbxDebug.SelectedIndex == 4)
             {
-                File.Delete("report\\rep_target.html");
+                File.Delete("report/rep_target.html");
                 string rep1 = "";
                 string tmpCsv = "";
                 rep1 += "■■■■■■■■■■↓↓ここから自動収集リスト↓↓■■■■■■■■■■\r\n";
@@ -699,10 +699,10 @@ namespace CheckStock {
                     rep1 = "<pre>\r\n" + rep1 + tmpCsv + "</pre>\r\n";
                     // The new block goes at the top of the file, which was just deleted, so the
                     // file holds only this run's result.
-                    Tool.addFileToTop("report\\rep_target.html", rep1);
+                    Tool.addFileToTop("report/rep_target.html", rep1);
                 }
                 string curDir = System.IO.Directory.GetCurrentDirectory();
-                System.Diagnostics.Process.Start("IExplore.exe", "file:\\\\" + curDir + "\\report\\rep_target.html");
+                System.Diagnostics.Process.Start("IExplore.exe", "file://" + curDir + "/report/rep_target.html");
 
             }
             /* -----------------------------------------------------

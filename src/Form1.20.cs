@@ -854,7 +854,7 @@ namespace CheckStock
                             bigTextCsv = bigTextCsv + "," + str88;
                             // Appends in Shift_JIS to a relative path, so the report folder must
                             // already exist under the working directory.
-                            System.IO.StreamWriter installSw = new System.IO.StreamWriter("report\\sellstockhist.csv", true, Encoding.GetEncoding("Shift_JIS"));
+                            System.IO.StreamWriter installSw = new System.IO.StreamWriter("report/sellstockhist.csv", true, Encoding.GetEncoding("Shift_JIS"));
                             installSw.WriteLine(preStr + bigTextCsv);
                             installSw.Close();
                         }

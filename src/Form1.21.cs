@@ -18,7 +18,7 @@ namespace CheckStock
         {        
             // The output file is deleted before the wait dialog opens and again after. A report
             // left from an earlier run can never survive into this one.
-            string repFilename = @"report\rep_toku_nopre.html";
+            string repFilename = @"report/rep_toku_nopre.html";
             System.IO.File.Delete(repFilename);
 
             FrmWaitShow();
@@ -36,7 +36,7 @@ namespace CheckStock
 
             // The overload fills the body parts, the mail subject suffix, the AB section and the
             // ABAS title. It returns false when there is no special sell quote to report.
-            if(reportSellTokuStocks(ItemHt, ItemUcHt, 1, "l", isYorimae, isDebug, out sSellText, out sSellText2, out msellToku, out sSellText2Mail, out sSellTextAB, out sSellTextTitleABAS, out sSellTextTitleAB ))
+            if(reportSellTokuStocks(ItemHt, ItemUcHt, 1, "l", isYorimae, isDebug, ref sSellText, ref sSellText2, ref msellToku, ref sSellText2Mail, ref sSellTextAB, ref sSellTextTitleABAS, ref sSellTextTitleAB ))
             {
                 string sSellText3 = "<pre>\r\n" + sSellText + sSellText2 + "</pre>\r\n";
                 // This size counts characters, not encoded bytes. 1000 here means about 1000 KB of
@@ -75,12 +75,12 @@ namespace CheckStock
                     // The first mail always goes out. The second, ABAS mail is sent only when the
                     // AB title text is not empty.
                     sendHtmlMail(
-                        tbEmergeMailSubjectHeader.Text + mailTitleSyasougan + tokuMode + "＠" + DatetimeForMail + " " + sSellText2Mail, sSellText3);
+                        tbEmergeMailSubjectHeader.Text + mailTitleSyasougan + tokuMode + "＠" + DatetimeForMail + " " + sSellText2Mail, sSellText3, null);
 
-                    System.IO.File.Delete(@"report\rep_selltoku.html");
+                    System.IO.File.Delete(@"report/rep_selltoku.html");
                     // The file is deleted first, so adding to the top leaves only this report in
                     // it.
-                    Tool.addFileToTop(@"report\rep_selltoku.html", sSellText3);
+                    Tool.addFileToTop(@"report/rep_selltoku.html", sSellText3);
 
                     if(sSellTextTitleAB != "")
                     {
@@ -88,10 +88,10 @@ namespace CheckStock
                         sendHtmlMail(
                             tbEmergeMailSubjectHeader.Text + "【ABAS】" + mailTitleSyasougan + tokuMode + mailTitleKaiban + "＠" + DatetimeForMail + " " + sSellTextTitleAB,
                             "stock.alert@mail.example",
-                            sSellText3);
+                            sSellText3, null);
 
-                        System.IO.File.Delete(@"report\rep_selltokuAB.html");
-                        Tool.addFileToTop(@"report\rep_selltokuAB.html", sSellText3);
+                        System.IO.File.Delete(@"report/rep_selltokuAB.html");
+                        Tool.addFileToTop(@"report/rep_selltokuAB.html", sSellText3);
                     }
 
                     // autoLocateStocks runs only after a report was mailed. Reports that are too
@@ -103,13 +103,13 @@ namespace CheckStock
                 else
                 {
                     printStatus(PrintMode.Attn, "メール量が" + mailSize + "KBと1000KBより多いため、メール送信を中止します。");
-                    System.IO.File.Delete(@"report\rep_toku.html");
+                    System.IO.File.Delete(@"report/rep_toku.html");
                 }
             }
             else
             {
                 printStatus(PrintMode.Attn, "特別売り気配はありませんでした。");
-                System.IO.File.Delete(@"report\rep_selltoku.html");
+                System.IO.File.Delete(@"report/rep_selltoku.html");
                 anyNewStocks = false;
             }
 
@@ -139,19 +139,19 @@ namespace CheckStock
                     break;
 
                 //　コードと銘柄名
-                Tool.parseText(ref htmlTxt, "QCODE=", "/", out sCode);
-                Tool.parseText(ref htmlTxt, "nowrap>", "<", out sName);
+                Tool.parseText(ref htmlTxt, "QCODE=", "/", ref sCode);
+                Tool.parseText(ref htmlTxt, "nowrap>", "<", ref sName);
 
                 // 現在値
                 string sBuySell = "";
                 // The first cell is skipped. The current price is read and then not used.
-                Tool.parseText(ref htmlTxt, "nowrap>", "<", out sBuySell);
+                Tool.parseText(ref htmlTxt, "nowrap>", "<", ref sBuySell);
                 sBuySell = "";
-                Tool.parseText(ref htmlTxt, "nowrap>", "<", out sBuySell);
+                Tool.parseText(ref htmlTxt, "nowrap>", "<", ref sBuySell);
 
                 // 前日比
                 string sYoda = "";
-                Tool.parseText(ref htmlTxt, "nowrap>", "<", out sYoda);
+                Tool.parseText(ref htmlTxt, "nowrap>", "<", ref sYoda);
                 try
                 {
                     // The previous-day change is parsed only to test it, and a parse failure is
@@ -163,18 +163,18 @@ namespace CheckStock
 
                 // ％
                 sBuySell = "";
-                Tool.parseText(ref htmlTxt, "nowrap>", "<", out sBuySell);
+                Tool.parseText(ref htmlTxt, "nowrap>", "<", ref sBuySell);
                 sBuySell = "";
-                Tool.parseText(ref htmlTxt, "red>", "<", out sBuySell);
+                Tool.parseText(ref htmlTxt, "red>", "<", ref sBuySell);
 
                 string sRichi = "";
-                Tool.parseText(ref htmlTxt, "#ff0000\">", "%<", out sRichi);
+                Tool.parseText(ref htmlTxt, "#ff0000\">", "%<", ref sRichi);
 
                 // A rise rate that is not a number throws out of this method, with no catch.
                 double dRichi = double.Parse(sRichi);
 
                 // 売買高
-                Tool.parseText(ref htmlTxt, "nowrap>", "<", out sBuySell);
+                Tool.parseText(ref htmlTxt, "nowrap>", "<", ref sBuySell);
                 try
                 {
                     double dBaibaiDaka = double.Parse(sBuySell);
@@ -271,25 +271,25 @@ namespace CheckStock
                 bool doPush = true;
 
                 string sCode = "";
-                if(! Tool.parseText(ref htmlText, "QCODE=", "/", out sCode))
+                if(! Tool.parseText(ref htmlText, "QCODE=", "/", ref sCode))
                     break;
 
                 // 会社名
                 string sCom = "";
-                Tool.parseText(ref htmlText, "nowrap>", "<", out sCom);
+                Tool.parseText(ref htmlText, "nowrap>", "<", ref sCom);
                 sCom = sCom.Trim();
 
                 // 方向
                 string sBuySellTokuNehaba = "";
-                Tool.parseText(ref htmlText, "nowrap>", "<", out sBuySellTokuNehaba);
+                Tool.parseText(ref htmlText, "nowrap>", "<", ref sBuySellTokuNehaba);
 
                 // 価格
                 string sPrice = "";
-                Tool.parseText(ref htmlText, "right\">", "<", out sPrice);
+                Tool.parseText(ref htmlText, "right\">", "<", ref sPrice);
 
                 // 時間
                 string sTime = "";
-                Tool.parseText(ref htmlText, ">(", ")", out sTime);
+                Tool.parseText(ref htmlText, ">(", ")", ref sTime);
 
                 // Rows stamped 09:00 are not added as new entries. Existing entries are still
                 // updated below.
@@ -449,17 +449,17 @@ namespace CheckStock
                 // コード
                 string sCode = "";
                 // A row with a marker but no code text ends the whole parse.
-                if(! Tool.parseText(ref htmlText, ");\">", "<", out sCode))
+                if(! Tool.parseText(ref htmlText, ");\">", "<", ref sCode))
                     break;
 
                 // 会社名
                 string sCom = "";
-                Tool.parseText(ref htmlText, "float:left\">", "<", out sCom);
+                Tool.parseText(ref htmlText, "float:left\">", "<", ref sCom);
                 sCom = sCom.Trim();
 
                 // 現在値
                 string sPrice = "";
-                Tool.parseText(ref htmlText, "nowrap>", "<", out sPrice);
+                Tool.parseText(ref htmlText, "nowrap>", "<", ref sPrice);
 
                 // 前日比記号
                 Tool.skipText(ref htmlText, "font color=", "");
@@ -467,18 +467,18 @@ namespace CheckStock
                 // 前日比率
                 string sHikaku = "";
                 // The rate against the previous day is read to move past it and is not used.
-                Tool.parseText(ref htmlText, ">", "%<", out sHikaku);
+                Tool.parseText(ref htmlText, ">", "%<", ref sHikaku);
 
                 // 寄気配
                 string sRichi = "";
                 // The pre-open quote price, not the current price, becomes tokuPrice and
                 // yorimaePrice.
-                Tool.parseText(ref htmlText, "nowrap>", "<", out sRichi);
+                Tool.parseText(ref htmlText, "nowrap>", "<", ref sRichi);
 
                 // 時間
                 string sTime = "";
                 Tool.skipText(ref htmlText, "align=", "nowrap");
-                Tool.parseText(ref htmlText, ">", "<", out sTime);
+                Tool.parseText(ref htmlText, ">", "<", ref sTime);
 
                 // ETFは除外
                 int iCode = int.Parse(sCode);
@@ -807,7 +807,7 @@ namespace CheckStock
 
             int seriesRank = -1;
             int seriesMsec = -1;
-            Tool.getStopData(si.sCode, out seriesRank, out seriesMsec);
+            Tool.getStopData(si.sCode, ref seriesRank, ref seriesMsec);
             
             isGoodYowaBuy = false;
             // A buy needs a non-"貸" type, plus either a stop rank of at least 7, or a "決算系" reason

@@ -1121,7 +1121,7 @@ namespace CheckStock {
                     csv = csv + "," + news;
                     // The file is opened in append mode with Shift_JIS encoding and a relative
                     // path, so it resolves against the working directory.
-                    StreamWriter sw2 = new StreamWriter(@"report\stockhist.csv", true, Encoding.GetEncoding("Shift_JIS"));
+                    StreamWriter sw2 = new StreamWriter(@"report/stockhist.csv", true, Encoding.GetEncoding("Shift_JIS"));
                     sw2.WriteLine(header + csv);
                     sw2.Close();
                 }

@@ -7,7 +7,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
 using Microsoft.VisualBasic;
-using Common;
 
 namespace CheckStock {
     public partial class Form1 : System.Windows.Forms.Form {
@@ -18,12 +17,12 @@ namespace CheckStock {
         /// if the mail was then withheld for size), false when it found none.
         /// </summary>
         private bool reportTokuStocks(bool isYorimae, bool isDebug) {
-            const string debugFileName = @"report\rep_toku_nopre.html";
+            const string debugFileName = @"report/rep_toku_nopre.html";
 			System.IO.File.Delete(debugFileName);
 
             FrmWaitShow();
 			bool ret = false;
-            string name_toku_file = "report\\rep_toku.html";
+            string name_toku_file = "report/rep_toku.html";
             System.IO.File.Delete(debugFileName);
 
                      string report = "";
@@ -87,8 +86,8 @@ namespace CheckStock {
                         sendHtmlMail(tbEmergeMailSubjectHeader.Text + "【ABAS】" + markS + type + mark + "＠" + DatetimeForMail + " " + subjectAB,
                             "alert@mail.example", // hard coding
                             report1ab, null);
-						System.IO.File.Delete("report\\rep_tokuAB.html");
-                        Tool.addFileToTop("report\\rep_tokuAB.html", report1ab);
+						System.IO.File.Delete("report/rep_tokuAB.html");
+                        Tool.addFileToTop("report/rep_tokuAB.html", report1ab);
                     }
                     // This runs only after the mails have been sent. It is skipped both for
                     // oversized reports and when there are no quotes.
@@ -107,7 +106,7 @@ namespace CheckStock {
             // failure is silently swallowed, so the report result is never affected by it.
             try {
                 // output toku-today.csv
-                System.IO.StreamWriter sw = new System.IO.StreamWriter("report\\toku-today.csv", false, System.Text.Encoding.GetEncoding("shift_jis"));
+                System.IO.StreamWriter sw = new System.IO.StreamWriter("report/toku-today.csv", false, System.Text.Encoding.GetEncoding("shift_jis"));
                 foreach (StockToku st in TokuHt.Values) {
 
                     // Only stocks with a positive reachPercent are written. Zero and negative
@@ -119,7 +118,7 @@ namespace CheckStock {
                 sw.Close();
                 // The dated copy overwrites an earlier copy from the same day. The last run of the
                 // day is the one kept.
-                System.IO.File.Copy("report\\toku-today.csv", "report\\toku-today" + DateTime.Now.ToString("yyyyMMdd") + ".csv", true);
+                System.IO.File.Copy("report/toku-today.csv", "report/toku-today" + DateTime.Now.ToString("yyyyMMdd") + ".csv", true);
             } catch {}
 
             FrmWaitHide();
@@ -144,9 +143,9 @@ namespace CheckStock {
         private void addStockInfoToStockCsv() {
             System.IO.StreamReader sr = null;
             try {
-                sr = new System.IO.StreamReader("report\\stockhist-r.csv", System.Text.Encoding.GetEncoding("Shift_JIS"));
+                sr = new System.IO.StreamReader("report/stockhist-r.csv", System.Text.Encoding.GetEncoding("Shift_JIS"));
             } catch {
-                printStatus(PrintMode.ErrMsgBox, "report\\stockhist-r.csvが存在しないか、別のアプリで開いています。");
+                printStatus(PrintMode.ErrMsgBox, "report/stockhist-r.csvが存在しないか、別のアプリで開いています。");
                 return;
             }
             AlStockCsv = new List<StockCsv>();
@@ -178,16 +177,16 @@ namespace CheckStock {
             }
             sr.Close();
             try {
-                sr = new System.IO.StreamReader("report\\stockhist-r.csv", System.Text.Encoding.GetEncoding("Shift_JIS"));
+                sr = new System.IO.StreamReader("report/stockhist-r.csv", System.Text.Encoding.GetEncoding("Shift_JIS"));
             } catch {
-                printStatus(PrintMode.ErrMsgBox, "report\\stockhist-r.csvが存在しないか、別のアプリで開いています。");
+                printStatus(PrintMode.ErrMsgBox, "report/stockhist-r.csvが存在しないか、別のアプリで開いています。");
                 return;
             }
             System.IO.StreamWriter sw = null;
             try {
-                sw = new System.IO.StreamWriter("report\\stockhist-w.csv", false, System.Text.Encoding.GetEncoding("Shift_JIS"));
+                sw = new System.IO.StreamWriter("report/stockhist-w.csv", false, System.Text.Encoding.GetEncoding("Shift_JIS"));
             } catch {
-                printStatus(PrintMode.ErrMsgBox, "report\\stockhist-w.csvに書き込めません。別のアプリで開いていませんか？");
+                printStatus(PrintMode.ErrMsgBox, "report/stockhist-w.csvに書き込めません。別のアプリで開いていませんか？");
                 sr.Close();
                 return;
             }
@@ -575,7 +574,7 @@ namespace CheckStock {
 
         public void yahooPfDocumentParse(int mode, string htmlText, bool isNarrowing) {
             // Every parser overwrites data\debug.html with the latest page it received.
-            System.IO.StreamWriter sw = new System.IO.StreamWriter("data\\debug.html", false, 
+            System.IO.StreamWriter sw = new System.IO.StreamWriter("data/debug.html", false, 
                 System.Text.Encoding.GetEncoding("utf-8"));
             sw.Write(htmlText);
             sw.Close(); 
@@ -700,7 +699,7 @@ namespace CheckStock {
         private const string IFIS_NAME_END = "<";
 
         public void ifisDocumentParse(string htmlText, bool isNarrowing) {
-            System.IO.StreamWriter sw = new System.IO.StreamWriter("data\\debug.html", false, 
+            System.IO.StreamWriter sw = new System.IO.StreamWriter("data/debug.html", false, 
                 System.Text.Encoding.GetEncoding("utf-8"));
             sw.Write(htmlText);
             sw.Close(); 
@@ -735,7 +734,7 @@ namespace CheckStock {
 
 
         public void kabutanNewsParse(string htmlText, bool isNarrowing) {
-			System.IO.StreamWriter sw = new System.IO.StreamWriter("data\\debug.html", false, 
+			System.IO.StreamWriter sw = new System.IO.StreamWriter("data/debug.html", false, 
 				System.Text.Encoding.GetEncoding("utf-8"));
 			sw.Write(htmlText);
 			sw.Close(); 
@@ -780,7 +779,7 @@ namespace CheckStock {
         }
 
         public void kabutanTrendParse(string htmlText, bool isNarrowing) {
-            System.IO.StreamWriter sw = new System.IO.StreamWriter("data\\debug.html", false, 
+            System.IO.StreamWriter sw = new System.IO.StreamWriter("data/debug.html", false, 
                 System.Text.Encoding.GetEncoding("utf-8"));
             sw.Write(htmlText);
             sw.Close(); 
@@ -816,7 +815,7 @@ namespace CheckStock {
         private const string KABUTAN_SCREENING_NAME_END = "<";
 
         public int kabutanScreeningParse(string htmlText, bool isNarrowing) {
-			System.IO.StreamWriter sw = new System.IO.StreamWriter("data\\debug.html", false, 
+			System.IO.StreamWriter sw = new System.IO.StreamWriter("data/debug.html", false, 
 				System.Text.Encoding.GetEncoding("utf-8"));
 			sw.Write(htmlText);
 			sw.Close(); 
@@ -897,7 +896,7 @@ namespace CheckStock {
         private const string KN_HEADER = "の【朝刊】";
 
         public int kabutanNewsPaperParse(string htmlText, bool isNarrowing) {
-			System.IO.StreamWriter sw = new System.IO.StreamWriter("data\\debug.html", false, 
+			System.IO.StreamWriter sw = new System.IO.StreamWriter("data/debug.html", false, 
 				System.Text.Encoding.GetEncoding("utf-8"));
 			sw.Write(htmlText);
 			sw.Close(); 
@@ -948,7 +947,7 @@ namespace CheckStock {
         private const string SHIKIHO_RANKING_TAIL = "</a>";
 
         public void shikihoRankingParse(string htmlText, bool isNarrowing) {
-            System.IO.StreamWriter sw = new System.IO.StreamWriter("data\\debug.html", false, 
+            System.IO.StreamWriter sw = new System.IO.StreamWriter("data/debug.html", false, 
                 System.Text.Encoding.GetEncoding("utf-8"));
             sw.Write(htmlText);
             sw.Close(); 
@@ -986,7 +985,7 @@ namespace CheckStock {
         private const string SWING_NAME2 = "<td align=\"center\">";
 
         public void swingParse(string htmlText, bool isNarrowing) {
-			System.IO.StreamWriter sw = new System.IO.StreamWriter("data\\debug.html", false, 
+			System.IO.StreamWriter sw = new System.IO.StreamWriter("data/debug.html", false, 
 				System.Text.Encoding.GetEncoding("utf-8"));
 			sw.Write(htmlText);
 			sw.Close(); 
@@ -1024,7 +1023,7 @@ namespace CheckStock {
         private const string SOKUHO_CODE_END2 = "/";
 
         public void sokuhoParse(string htmlText, bool isNarrowing) {
-			System.IO.StreamWriter sw = new System.IO.StreamWriter("data\\debug.html", false, 
+			System.IO.StreamWriter sw = new System.IO.StreamWriter("data/debug.html", false, 
 				System.Text.Encoding.GetEncoding("utf-8"));
 			sw.Write(htmlText);
 			sw.Close(); 

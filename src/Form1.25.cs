@@ -34,7 +34,7 @@ namespace CheckStock
                     return;
                 }
                 // 念のためデバック用にファイル出力
-                StreamWriter sw = new StreamWriter("data\\debug.html", false, Encoding.GetEncoding("Shift_JIS"));
+                StreamWriter sw = new StreamWriter("data/debug.html", false, Encoding.GetEncoding("Shift_JIS"));
                 sw.Write(webContent);
                 sw.Close();
 
@@ -96,7 +96,7 @@ namespace CheckStock
                 return;
             }
             // 念のためデバック用にファイル出力
-            StreamWriter sw = new StreamWriter("data\\debug.html", false, Encoding.GetEncoding("Shift_JIS"));
+            StreamWriter sw = new StreamWriter("data/debug.html", false, Encoding.GetEncoding("Shift_JIS"));
             sw.Write(webContent);
             sw.Close();
 

@@ -230,7 +230,7 @@ namespace CheckStock
 				}
 				// data\debug.html is overwritten on every completed page and holds only the last
 				// one.
-				StreamWriter dbgfile= new System.IO.StreamWriter(@"data\debug.html", false, System.Text.Encoding.GetEncoding("utf-8"));
+				StreamWriter dbgfile= new System.IO.StreamWriter(@"data/debug.html", false, System.Text.Encoding.GetEncoding("utf-8"));
 				dbgfile.Write(bodyText);
 				dbgfile.Close();
 
@@ -311,7 +311,7 @@ namespace CheckStock
 			// An empty selection shows the local blank page instead of a site.
 			if (cbbxMyUrl.Text == "") {
 				string currentDir = Directory.GetCurrentDirectory();
-				wbStart.Navigate(currentDir + @"\report\blank.html");
+				wbStart.Navigate(currentDir + @"/report/blank.html");
 			} else if (cbbxMyUrl.Text.StartsWith("Yahooポートフォリオ")) {
 				wbStart.Navigate("http://info.finance.yahoo.co.jp/portfolio/display/");
 				printHelp(true, "あなたがYahooファイナンスに登録した銘柄をリストへ追加できます。");
@@ -361,7 +361,7 @@ namespace CheckStock
 				wbStart.Navigate("http://market.fisco.co.jp/update/analysis/kabu.jsp");
 				printHelp(true, "一覧をリストへ追加できます。");
 			} else if (cbbxMyUrl.Text.StartsWith("松井証券 一日信用空売り")) {
-				string qfile = @"data\d_margin_list.txt";
+				string qfile = @"data/d_margin_list.txt";
 				// The old file is deleted first, so an existing file never stands in for today's
 				// download. If the download fails, the navigation below points to a missing file.
 				System.IO.File.Delete(qfile);
@@ -373,7 +373,7 @@ namespace CheckStock
 					}
 				}
 				string currentDir = Directory.GetCurrentDirectory();
-				wbStart.Navigate("file:\\\\" + currentDir + @"\data\d_margin_list.txt");
+				wbStart.Navigate("file://" + currentDir + @"/data/d_margin_list.txt");
 				printHelp(true, "一覧をリストへ追加できます。");
 			} else if (cbbxMyUrl.Text.StartsWith("松井証券　現物売")) {
 				wbStart.Navigate("https://www.deal.matsui.co.jp/ITS/login/MemberLogin.jsp");
@@ -617,12 +617,12 @@ namespace CheckStock
 			if (yukimotoKessanMode == 1) {
 				rptFileName = rptFileName.Replace( ".html", "_day.html");
 			}
-			rptFileName = "report\\" + rptFileName;
+			rptFileName = "report/" + rptFileName;
 			StreamWriter sw = new StreamWriter(rptFileName, false, System.Text.Encoding.GetEncoding("utf-8"));
 			sw.Write(rpt);
 			sw.Close();
 			string currentDir = Directory.GetCurrentDirectory();
-			Process.Start("IExplore.exe" ,"file:\\\\" + currentDir + @"\" + rptFileName);
+			Process.Start("IExplore.exe" ,"file://" + currentDir + @"/" + rptFileName);
 		}
 
 		private void btnReport_Click(object sender, System.EventArgs e) {
@@ -716,7 +716,7 @@ namespace CheckStock
 		void executeBacktest(bool doShowBrowser) {
 			this.FrmWaitShow();
 			IsFirstBacktest = false;
-			string rptFileName = "report\\rep_backtest.html";
+			string rptFileName = "report/rep_backtest.html";
 			// The report is deleted before addFileToTop, so the file holds only this run.
 			System.IO.File.Delete(rptFileName);
 			string rpt = "";
@@ -736,7 +736,7 @@ namespace CheckStock
 			}
 			if (doShowBrowser) {
 				string currentDir = Directory.GetCurrentDirectory();
-				Process.Start("IExplore.exe" ,"file:\\\\" + currentDir + @"\" + rptFileName);
+				Process.Start("IExplore.exe" ,"file://" + currentDir + @"/" + rptFileName);
 			}
 			this.FrmWaitHide();
 		}

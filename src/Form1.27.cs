@@ -11,7 +11,6 @@ namespace CheckStock
 	public partial class Form1 : System.Windows.Forms.Form
 	{
 
-		private System.Windows.Forms.ComboBox cbbxCommand;
 
 		private void cbbxCommand_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
@@ -19,25 +18,25 @@ namespace CheckStock
 			string reportFileName = "";
 
 			if(cbbxCommand.SelectedIndex==1)
-				reportFileName = rootDir + "\\report\\rep_newreg.html";
+				reportFileName = rootDir + "/report/rep_newreg.html";
 			if(cbbxCommand.SelectedIndex==2)
-				reportFileName = rootDir + "\\report\\rep_emerging.html";
+				reportFileName = rootDir + "/report/rep_emerging.html";
 			if(cbbxCommand.SelectedIndex==3)
-				reportFileName = rootDir + "\\report\\rep_emerging1.html";
+				reportFileName = rootDir + "/report/rep_emerging1.html";
 			if(cbbxCommand.SelectedIndex==4)
-				reportFileName = rootDir + "\\report\\rep_emerging2.html";
+				reportFileName = rootDir + "/report/rep_emerging2.html";
 			if(cbbxCommand.SelectedIndex==5)
-				reportFileName = rootDir + "\\report\\rep_emerging3.html";
+				reportFileName = rootDir + "/report/rep_emerging3.html";
 			if(cbbxCommand.SelectedIndex==6)
-				reportFileName = rootDir + "\\report\\rep_emerging4.html";
+				reportFileName = rootDir + "/report/rep_emerging4.html";
 			if(cbbxCommand.SelectedIndex==7)
-				reportFileName = rootDir + "\\report\\rep_emerging5.html";
+				reportFileName = rootDir + "/report/rep_emerging5.html";
 			if(cbbxCommand.SelectedIndex==8)
-				reportFileName = rootDir + "\\report\\rep_technique.html";
+				reportFileName = rootDir + "/report/rep_technique.html";
 			if(cbbxCommand.SelectedIndex==9)
-				reportFileName = rootDir + "\\report\\rep_reach.html";
+				reportFileName = rootDir + "/report/rep_reach.html";
 			if(cbbxCommand.SelectedIndex==10)
-				reportFileName = rootDir + "\\report\\rep_backtest.html";
+				reportFileName = rootDir + "/report/rep_backtest.html";
 
 			// Index 0 is the placeholder entry; any index outside 1..10 leaves the name empty, so
 			// File.Exists fails and the "no file" message is shown.
@@ -46,7 +45,7 @@ namespace CheckStock
 				if(File.Exists(reportFileName)==false)
 					printStatus(PrintMode.ErrMsgBox, "最新のファイルがありませんでした。");
 				else
-					Process.Start("IExplore.exe", "file:\\\\" + reportFileName);
+					Process.Start("IExplore.exe", "file://" + reportFileName);
 			}
 
 			// Resetting to index 0 makes the combo act as a command menu: the same report can be
@@ -64,7 +63,7 @@ namespace CheckStock
 			/// A named mutex, so every process using "mycode" shares the same lock on mycode.txt.
 			/// </summary>
 			private static Mutex MtxMyCodeData      = new Mutex(false, "mycode");
-			private static string sakoPath 			= Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\HpData\\";
+			private static string sakoPath 			= Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "/HpData/";
 			public static readonly string dbFname	= sakoPath + "mycode.txt";
 
 			public string MyCode = "";

@@ -12,11 +12,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using System.Xml.Serialization;
-using AtfAvEx;
-using ClsAtfSqLite;
 using Microsoft.Win32;
-using pwj3;
-using PbScrap;
 
 namespace CheckStock
 {
@@ -525,12 +521,12 @@ namespace CheckStock
             // The meta tag declares UTF-8 to match the encoding used when writing the file.
             strFile = "<HEAD><meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\"></HEAD><PRE>\r\n" + strFile + "\r\n</PRE>\r\n";
 
-			StreamWriter sw = new StreamWriter("report\\linkReport.html", false, Encoding.GetEncoding("utf-8"));
+			StreamWriter sw = new StreamWriter("report/linkReport.html", false, Encoding.GetEncoding("utf-8"));
 			sw.Write(strFile);
 			sw.Close();
 			
 			string app = System.IO.Directory.GetCurrentDirectory();
-			FrmSummary.wb.Navigate("file:\\\\" + app + "\\report\\linkReport.html");
+			FrmSummary.wb.Navigate("file://" + app + "/report/linkReport.html");
             FrmSummary.setCode(sItem.sCode, sItem.sName, sItem.market, this.tbMatsuiMyCode.Text);
             // TopMost is set and then cleared, which brings the summary to the front without
             // keeping it pinned.
@@ -601,7 +597,7 @@ namespace CheckStock
         {
             string fname;
 
-            fname = "data\\data";
+            fname = "data/data";
 
             return fname;
         }

@@ -206,7 +206,7 @@ namespace CheckStock
                 url += "&st=1" + "&lk=" + sral;
             }
 
-            if (ExecuteMode == ExeMode.LightFree)
+            if (ExecuteMode == ExeMode.LiteFree)
             {
                 int remains = (int)(SyneVio.SyneVio.LmitDaysForUse - TimeSpanAfter1stUse.TotalDays);
                 if (0 <= remains)
@@ -337,14 +337,14 @@ namespace CheckStock
 
 
             //vv.ooレポートとニュースおよびビューエリア用空白のhtml
-            StreamWriter swBlank = new StreamWriter("report\\blank.html", false);
+            StreamWriter swBlank = new StreamWriter("report/blank.html", false);
             swBlank.Write("");
             swBlank.Close();
 
             //vv.ootxtからxml
-            IsFirstUse = !File.Exists("data\\CheckStock.xml");
+            IsFirstUse = !File.Exists("data/CheckStock.xml");
             readAsfmaster();
-            Cfg = Config.ReadFile("data\\CheckStock.xml");
+            Cfg = Config.ReadFile("data/CheckStock.xml");
             // A lastUsed of MinValue means it was never saved. The network lookup above then gives
             // the starting value.
             if (Cfg.lastUsed == DateTime.MinValue)
@@ -723,29 +723,29 @@ namespace CheckStock
 
 
             //vv.oo
-            fname = @"data\data_extract.bin";
+            fname = @"data/data_extract.bin";
             if (File.Exists(fname))
             {
                 ItemHtExtracted = (Hashtable)Tool.LoadFromBinaryFile(fname);
             }
             //vv.oo
-            fname = @"data\backtest.bin";
+            fname = @"data/backtest.bin";
             if (File.Exists(fname))
             {
                 BackTestHt = (Hashtable)Tool.LoadFromBinaryFile(fname);
             }
 
 
-            Tool.addFileToTop("report\\news.html", "");
+            Tool.addFileToTop("report/news.html", "");
 
 
 
             //vv.31
             string dir = System.IO.Directory.GetCurrentDirectory();
-            this.wbNews.Navigate(dir + "\\report\\news.html");
+            this.wbNews.Navigate(dir + "/report/news.html");
 
-            Form1.TechTime = new DateTime(DtNow.Year, DtNow.Month, DtNow.Day, 9, 3, 0);//神技CGI用取得スケジュール。９時３分過ぎですと
-            Form1.KabutanTechGetTime = Form1.TechTime;
+            TechTime = new DateTime(DtNow.Year, DtNow.Month, DtNow.Day, 9, 3, 0);//神技CGI用取得スケジュール。９時３分過ぎですと
+            KabutanTechGetTime = TechTime;
 
             // Stocks that no longer fit are removed from ItemHt as of DtNow before any list is
             // shown.
@@ -821,7 +821,7 @@ namespace CheckStock
                         "この間含め処理中はソフトがロックしたようになりますが、辛抱願います。手作り感強くてスミマセン<m(__)m>");//printStatus
                 // On first use the full build starts at once, and the method returns before the
                 // auto-start and the help text.
-                Form1.DoRequestTechique = 1;
+                DoRequestTechique = 1;
                 this.btnStart.PerformClick();
                 return;
             }
@@ -847,9 +847,9 @@ namespace CheckStock
             {
                 this.tmrLoad.Stop();
             }
-            if (Form1.TmrLoadFirst)
+            if (TmrLoadFirst)
             {
-                Form1.TmrLoadFirst = false;
+                TmrLoadFirst = false;
                 tmrLoadFirstMethod();
                 tmrLoad.Interval = 10000;
 
@@ -865,7 +865,7 @@ namespace CheckStock
                 loadMyCodeData("");
 
                 //待ち合わせ取引開始
-                if (Form1.TmrLoadStartTime <= DateTime.Now)
+                if (TmrLoadStartTime <= DateTime.Now)
                 {
                     printStatus(PrintMode.Attn, "監視開始タイマー予約を過ぎました：" + TmrLoadStartTime.ToShortTimeString());
                     printStatus(PrintMode.Attn, "");
@@ -884,7 +884,7 @@ namespace CheckStock
         {
             // While this flag is set, UI values are not written back. This keeps the item from
             // being overwritten while the controls are being filled in code.
-            if (Form1.DoIgnoreSaveUiItemToSItem)
+            if (DoIgnoreSaveUiItemToSItem)
             {
 
                 return;

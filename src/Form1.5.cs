@@ -221,7 +221,7 @@ namespace CheckStock
 
             // This runs only after every Cfg field has been filled, so the file always holds one
             // consistent snapshot of the screen.
-            Config.WriteFile("data\\CheckStock.xml", Cfg);
+            Config.WriteFile("data/CheckStock.xml", Cfg);
         }
 
         /// <summary>
@@ -256,8 +256,8 @@ namespace CheckStock
             // list and the back-test data use fixed paths under data.
             string file = fnameWithoutExtension() + ".bin";
             Tool.SaveToBinaryFile(ItemHt, file);
-            Tool.SaveToBinaryFile(ItemHtExtracted, "data\\data_extract.bin");
-            Tool.SaveToBinaryFile(BackTestHt, "data\\backtest.bin");
+            Tool.SaveToBinaryFile(ItemHtExtracted, "data/data_extract.bin");
+            Tool.SaveToBinaryFile(BackTestHt, "data/backtest.bin");
 
             saveCfg();
             StreamWLog.Flush();
@@ -396,7 +396,7 @@ namespace CheckStock
                 searchUpBestStock();
 
                 //ドキュメントのパスを取得
-                string treFileName = "report\\toku-yest.csv";
+                string treFileName = "report/toku-yest.csv";
                 //ファイルの存在チェック
                 if (System.IO.File.Exists(treFileName))
                 {
@@ -549,7 +549,7 @@ namespace CheckStock
                     StockItem cx = (StockItem)ItemHt[workLine1[0]];
                     if (cx == null)
                     {
-                        updateHashTable(ItemHt, DtNow, false, workLine1[0], name, 0);
+                        updateHashTable(ItemHt, DtNow, false, workLine1[0], name, 0, null);
                         cx = (StockItem)ItemHt[workLine1[0]];
                         if (workLine1.Length == 3)
                         {
@@ -560,7 +560,7 @@ namespace CheckStock
                     }
                     else
                     {
-                        updateHashTable(ItemHt, DtNow, false, workLine1[0], name, cx.curPrice);
+                        updateHashTable(ItemHt, DtNow, false, workLine1[0], name, cx.curPrice, null);
                         if (workLine1.Length == 3)
                         {
                             // For an existing item, the memo is prepended only when it does not

@@ -508,6 +508,7 @@ namespace CheckStock
             cbbxSearchKey.TabIndex = 22;
             cbbxSearchKey.SelectedIndexChanged += cbbxSearchKey_SelectedIndexChanged;
             cbbxSearchKey.TextChanged += tbSerchKey_TextChanged;
+            cbbxSearchKey.KeyDown += tbSerchKey_KeyDown;
             // 
             // btnClrStandard
             // 

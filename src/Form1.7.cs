@@ -4,8 +4,6 @@ using System.Security.Cryptography;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
 using Microsoft.VisualBasic;
-using Tool;
-using zanxx;
 using System.Xml.Serialization;
 
 namespace CheckStock {
@@ -209,7 +207,7 @@ namespace CheckStock {
 			// the checks below.
 			int curPrice = sItem.curPrice;
 			if (0 < sItem.past.Count) {
-				curPrice = ((Tool.StockRate) sItem.past[sItem.past.Count - 1]).price;
+				curPrice = ((StockRate) sItem.past[sItem.past.Count - 1]).price;
 			}
 
 			// 条件チェック
@@ -300,7 +298,7 @@ namespace CheckStock {
 					// it falls back to curPrice.
 					int chkPrice = sItem.curPrice;
 					if (1 < sItem.past.Count) {
-						chkPrice = ((Tool.StockRate) sItem.past[sItem.past.Count - 2]).price;
+						chkPrice = ((StockRate) sItem.past[sItem.past.Count - 2]).price;
 					}
 					// 前回より3%高いものは売却しない
 					if (103 * chkPrice / 100 < curPrice) {
@@ -327,7 +325,7 @@ namespace CheckStock {
 
 					int chkPrice = sItem.curPrice;
 					if (1 < sItem.past.Count) {
-						chkPrice = ((Tool.StockRate) sItem.past[sItem.past.Count - 2]).price;
+						chkPrice = ((StockRate) sItem.past[sItem.past.Count - 2]).price;
 					}
 					// 前回より3%安いものは売却しない
 					if (curPrice < 97 * chkPrice / 100) {
@@ -447,7 +445,7 @@ namespace CheckStock {
 			// ここがチェック条件
 			int curPrice = sItem.curPrice;
 			if (0 < sItem.past.Count) {
-				curPrice = ((Tool.StockRate) sItem.past[sItem.past.Count - 1]).price;
+				curPrice = ((StockRate) sItem.past[sItem.past.Count - 1]).price;
 			}
 
 			// 条件チェック
@@ -527,7 +525,7 @@ namespace CheckStock {
 
 					int chkPrice = sItem.curPrice;
 					if (1 < sItem.past.Count) {
-						chkPrice = ((Tool.StockRate) sItem.past[sItem.past.Count - 2]).price;
+						chkPrice = ((StockRate) sItem.past[sItem.past.Count - 2]).price;
 					}
 					// 前回より3%安いものは購入しない
 					if (curPrice < 97 * chkPrice / 100) {
@@ -554,7 +552,7 @@ namespace CheckStock {
 
 					int chkPrice = sItem.curPrice;
 					if (1 < sItem.past.Count) {
-						chkPrice = ((Tool.StockRate) sItem.past[sItem.past.Count - 2]).price;
+						chkPrice = ((StockRate) sItem.past[sItem.past.Count - 2]).price;
 					}
 					// 前回より3%高いものは購入しない
 					if (103 * chkPrice / 100 < curPrice) {

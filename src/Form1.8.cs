@@ -427,7 +427,7 @@ namespace CheckStock {
                         // The CSV row is written only for at least two samples and only when both
                         // flags allow it.
                         if (WelnovoOnly && doRequireMatsuiAccess()) {
-                            string emPath = "report\\" + "EmergeHist.csv";
+                            string emPath = "report/" + "EmergeHist.csv";
                             string strFirst = "";
                             // The header is written only with the first row since the flag was
                             // last set. Appending rows never rewrites it.

@@ -212,7 +212,7 @@ namespace CheckStock {
 
         //戻り値：成功：true、失敗（ファイル無し等）：false
         public bool loadIfisData(ref DateTime dtLastSaved) {
-            string csvFullPath = "data\\ifis-mark.csv";
+            string csvFullPath = "data/ifis-mark.csv";
             string csvFullPath_bak = csvFullPath + ".bak";
             // A leftover .bak file means a save did not finish, so it replaces the main file
             // before anything is read.
@@ -262,7 +262,7 @@ namespace CheckStock {
         //必ずbackupを取りつつ保存できること
         //戻り値：成功：true、失敗：false
         public bool saveIfisData() {
-            string csvFullPath = "data\\ifis-mark.csv";
+            string csvFullPath = "data/ifis-mark.csv";
             string csvFullPath_bak = csvFullPath + ".bak";
             // The old file is moved to .bak before writing, so a failure while opening the file
             // can put the old file back.
@@ -272,7 +272,7 @@ namespace CheckStock {
             try {
                 mySW = new System.IO.StreamWriter(csvFullPath, false, System.Text.Encoding.GetEncoding("Shift_JIS"));
             } catch {
-                printStatus(PrintMode.Err, "data\\ifis-mark.csvに書き込めません。");
+                printStatus(PrintMode.Err, "data/ifis-mark.csvに書き込めません。");
                 if (File.Exists(csvFullPath_bak)) { File.Move(csvFullPath_bak, csvFullPath); }  //storeしてreturn
                 return false;
             }
@@ -336,7 +336,7 @@ namespace CheckStock {
             Tool.marketOpenDay(ref dtNow, ref dtOpenDay, ref noOpenDT3);
 
             HtIfisMark = new System.Collections.Hashtable();
-            string csvFullPath = "data\\ifis-mark.csv";
+            string csvFullPath = "data/ifis-mark.csv";
             DateTime lastIfisSaved2 = DateTime.Now;
             if (File.Exists(csvFullPath)) { loadIfisData(ref lastIfisSaved2); }
 
@@ -609,7 +609,7 @@ namespace CheckStock {
         //株探、みんかぶ、Fisco、ブルレポＪＰニュース取得用を取得
         private void getNewsForToku() {
             HtNews = new Hashtable();
-            string csvFullPath = "data\\news.bin";
+            string csvFullPath = "data/news.bin";
             if (File.Exists(csvFullPath)) {
                 // The saved table replaces the new empty one; the cast throws if the file holds
                 // something else.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using CheckStock.Forms;
 using System.IO;
 using System.Threading;
 using SyneVio;

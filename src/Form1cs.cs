@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Diagnostics;
 using System.Web;
-using Tool;
 
 namespace CheckStock
 
@@ -138,7 +137,7 @@ namespace CheckStock
 			if (ckbxEmergeOnlyMode.Checked)
 			{
 			    System.Windows.Forms.MessageBox.Show("注意！" + ckbxEmergeOnlyMode.Text + "\r\n\r\n" + lbEmergeOnlyModeMsg.Text);
-				cbbxFilter.SelectedIndex = 8;				
+				cbbxFilter.SelectedIndex = 9;				
 				gpSig.Enabled = false;
 				gpTrendSig.Enabled = false;
 			}
@@ -227,7 +226,7 @@ namespace CheckStock
 
                 if (isEmerged)
                 {
-                    string s = System.IO.Directory.GetCurrentDirectory() + @"\report\rep_emerging.html";
+                    string s = System.IO.Directory.GetCurrentDirectory() + @"/report/rep_emerging.html";
                     if (!System.IO.File.Exists(s))
                     {
                         this.printStatus(PrintMode.ErrMsgBox, "急騰急落レポートファイルがありませんでした。");
@@ -235,7 +234,7 @@ namespace CheckStock
                     }
                     // The report is written under the current directory, not the exe directory, so
                     // a changed working directory points to a different file.
-                    System.Diagnostics.Process.Start("IExplore.exe", "file:\\\\" + s);
+                    System.Diagnostics.Process.Start("IExplore.exe", "file://" + s);
                 }
             }
             else

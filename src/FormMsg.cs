@@ -199,21 +199,21 @@ namespace CheckStock
 			// Every tab is blanked so that no page from the previous stock stays visible in a tab
 			// that is not reloaded. The path depends on the process working directory, not the
 			// executable folder.
-			wb1.Navigate(dir + @"\report\blank.html");
-			wb2.Navigate(dir + @"\report\blank.html");
-			wb3.Navigate(dir + @"\report\blank.html");
-			wb4.Navigate(dir + @"\report\blank.html");
-			wb5.Navigate(dir + @"\report\blank.html");
-			wb6.Navigate(dir + @"\report\blank.html");
-			wb7.Navigate(dir + @"\report\blank.html");
-			wb8.Navigate(dir + @"\report\blank.html");
-			wb9.Navigate(dir + @"\report\blank.html");
-			wb10.Navigate(dir + @"\report\blank.html");
-			wb11.Navigate(dir + @"\report\blank.html");
-			wb12.Navigate(dir + @"\report\blank.html");
-			wb13.Navigate(dir + @"\report\blank.html");
-			wb14.Navigate(dir + @"\report\blank.html");
-			wb15.Navigate(dir + @"\report\blank.html");
+			wb1.Navigate(dir + @"/report/blank.html");
+			wb2.Navigate(dir + @"/report/blank.html");
+			wb3.Navigate(dir + @"/report/blank.html");
+			wb4.Navigate(dir + @"/report/blank.html");
+			wb5.Navigate(dir + @"/report/blank.html");
+			wb6.Navigate(dir + @"/report/blank.html");
+			wb7.Navigate(dir + @"/report/blank.html");
+			wb8.Navigate(dir + @"/report/blank.html");
+			wb9.Navigate(dir + @"/report/blank.html");
+			wb10.Navigate(dir + @"/report/blank.html");
+			wb11.Navigate(dir + @"/report/blank.html");
+			wb12.Navigate(dir + @"/report/blank.html");
+			wb13.Navigate(dir + @"/report/blank.html");
+			wb14.Navigate(dir + @"/report/blank.html");
+			wb15.Navigate(dir + @"/report/blank.html");
 			//キャッシュを一応クリアする
 			oldCode1 = null;
 			oldCode2 = null;

@@ -14,7 +14,7 @@ namespace SyneVio {
 			return "V"+ver+"."+rel+"."+lvl;
 		}
 		public static String getSettingPath() {
-			return System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)+"\\tsasf.xml";
+			return System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData)+"/tsasf.xml";
 		}
 		public static bool getExeInfo(String path, ref long fsize, ref ulong fsum) {
 			bool ret=true;

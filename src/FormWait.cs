@@ -1,0 +1,2 @@
+using System.Windows.Forms;
+namespace CheckStock { public class FormWait : Form { } }
