@@ -119,5 +119,8 @@ namespace CheckStock
         public static string getDebtCreditAndStockRatio(string code, string sType) { throw new NotImplementedException(); }
         public static void getClosingDateHtml(ref string closingDateHtml) { throw new NotImplementedException(); }
         public static string getChartTable(string code) { throw new NotImplementedException(); }
+        public static void readTrustDataWhenRequired(bool b, Form1 f) { throw new NotImplementedException(); }
+        public static void getStopHistory(int days, bool b, Form1 f) { throw new NotImplementedException(); }
+        public static void readStockRatioAndOnedaySell(Form1 f) { throw new NotImplementedException(); }
     }
 }

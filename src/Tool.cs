@@ -26,7 +26,8 @@ namespace CheckStock
         /// </summary>
         public static bool parseText(ref string text, string startMark, string endMark, ref string value)
         {
-            if (text == null) return false;
+            // 読めなかったページ(null)は空の本文として扱う。呼び出し側は空で「落ちている」と判断する
+            if (text == null) text = "";
             int s = text.IndexOf(startMark, StringComparison.Ordinal);
             if (s < 0) return false;
             s += startMark.Length;
