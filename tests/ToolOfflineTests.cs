@@ -18,7 +18,7 @@ namespace CheckStock.Tests
         }
 
         // Runs body in a fresh temp folder as the current directory, then restores it.
-        static void inTempFolder(Action<string> body)
+        internal static void inTempFolder(Action<string> body)
         {
             string old = Directory.GetCurrentDirectory();
             string dir = Path.Combine(Path.GetTempPath(), "cs-" + Guid.NewGuid().ToString("N"));
