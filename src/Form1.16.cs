@@ -46,7 +46,7 @@ namespace CheckStock
                     StockItem item = (StockItem)this.ItemHt["0000"];
                     if ((item != null) && (0 < item.past.Count))
                     {
-                        num2 = item.past.Count;
+                        num2 = item.past.Count - 1;
                     }
                     foreach (StockRealtime realtime2 in this.ThreadProcList.lCodes)
                     {

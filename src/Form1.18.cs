@@ -1203,6 +1203,7 @@ namespace CheckStock
 
         public void readShitekabuKen(DateTime dtNow, ref string logText)
         {
+            readShitekabuKenForDays(ExtractMode.AutoList, dtNow, false, ref logText);
         }
     }
 }

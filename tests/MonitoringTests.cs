@@ -1,0 +1,169 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using CheckStock;
+using Xunit;
+
+namespace CheckStock.Tests
+{
+    /// <summary>
+    /// Monitoring (監視): start and stop, the cycle and its price workers, the disclosure and news
+    /// feed, signals, surges and new registrations, the stock conditions, the surge settings and
+    /// the special-quote checks. Steps the clock schedules are run with the session fields set to
+    /// a trading day (2024/5/10), as setMarketStatus sets them from the clock.
+    /// </summary>
+    public class MonitoringTests
+    {
+        const string Maildir = "/home/mailtest/Maildir";
+        static readonly DateTime Day = new DateTime(2024, 5, 10, 10, 0, 0);
+
+        /// <summary>Starts Form1 as Main does on a saved configuration, so it is not the first use.</summary>
+        static Form1 startWith(Action<Config> setup)
+        {
+            App.workFolder();
+            Directory.CreateDirectory("data");
+            Config cfg = new Config();
+            cfg.lastUsed = Day;
+            cfg.doUseOsoru = false;
+            cfg.doUseKabutanTech = false;
+            setup(cfg);
+            Config.WriteFile("data/CheckStock.xml", cfg);
+            return App.start("/share");
+        }
+
+        /// <summary>The session fields setMarketStatus sets, for the trading day at 10:00.</summary>
+        static void marketOpen(Form1 f)
+        {
+            App.set(f, "DtNow", Day);
+            App.set(f, "IsMarketOpen", true);
+            App.set(f, "MarketStatus", Tool.MarketStatus.Open);
+        }
+
+        static Hashtable table(Form1 f, string name)
+        {
+            return App.get<Hashtable>(f, name);
+        }
+
+        static string status(Form1 f)
+        {
+            return string.Join("\n", App.get<ListBox>(f, "lbStatus").Items.Cast<object>());
+        }
+
+        static string alertText(Form1 f)
+        {
+            return App.get<TextBox>(App.get<FormAlert>(f, "FrmAlert"), "tbMsg").Text;
+        }
+
+
+        /// <summary>
+        /// Holds off the steps the clock starts on their own (the morning, 9:00 and 20:00 steps and
+        /// the every-minute step) and puts the countdown just before the cycle step given.
+        /// </summary>
+        static void cycleAt(Form1 f, int secLeft)
+        {
+            App.set(f, "IsFirstPastMorning", true);
+            App.set(f, "IsFirstPast9", true);
+            App.set(f, "DoStartEveryMin", false);
+            App.get<Config>(f, "Cfg").lastStopData = DateTime.Today.AddHours(20).ToString();
+            App.set(f, "SecLeft", secLeft + 1);
+        }
+
+        static void tick(Form1 f)
+        {
+            App.call(f, "tmrWatch_Tick", f, EventArgs.Empty);
+        }
+
+        /// <summary>The price workers report through Invoke, so the message loop runs while they work.</summary>
+        static void waitForWorkers(Form1 f)
+        {
+            for (int i = 0; i < 100 && (bool)App.call(f, "isSomeThreadWorking_v2"); i++) App.pump(100);
+        }
+
+        [Fact]
+        public void startCollectsFromTheSitesShowsTheCountsAndStopSaves()
+        {
+            Form1 f = startWith(c => c.doUseKabutanTech = true);
+            App.click(f, "btnStart");
+
+            Assert.Contains("*B Traders's Web ストップ高安銘柄 = 1件", alertText(f));
+            Assert.Contains("10日ST高、買残390千、出来高61千、637％", status(f));
+            Assert.NotNull(table(f, "ItemHt")["1321"]);
+            Assert.Equal("監視停止", App.get<Button>(f, "btnStart").Text);
+            Assert.False(App.get<TextBox>(f, "tbConfirm").Enabled);
+            Assert.True(App.get<System.Windows.Forms.Timer>(f, "tmrWatch").Enabled);
+
+            App.click(f, "btnStart");
+            Assert.Equal("監視開始", App.get<Button>(f, "btnStart").Text);
+            Assert.True(App.get<TextBox>(f, "tbConfirm").Enabled);
+            Assert.False(App.get<System.Windows.Forms.Timer>(f, "tmrWatch").Enabled);
+            Assert.True(File.Exists("data/data.bin"));
+            f.Close();
+        }
+
+        [Fact]
+        public void collectedCodesArePricedFromYahooOrMatsuiAndRefusedByPriceCapAndBudget()
+        {
+            Form1 f = startWith(c => { c.minPrice = 100; c.maxMarketCap = 1000; c.budgetLimit = 100; });
+            marketOpen(f);
+            // 仕手株研究所 of the monitoring run: five days back from DtNow, one code a page.
+            object[] args = { Day, "" };
+            App.call(f, "readShitekabuKen", args);
+            Assert.Contains("C 仕手株研究所2024/05/10 = 4件", (string)args[1]);
+            Hashtable items = table(f, "ItemHt");
+            StockItem ok = (StockItem)items["3841"];
+            Assert.Equal(1100, ok.curPrice);
+            Assert.StartsWith("10日KJ仕手株研究所 ワイ社(3841)", ok.myMemo);
+            Assert.Null(items["2934"]);
+            Assert.Null(items["6578"]);
+            Assert.Null(items["9318"]);
+            string s = status(f);
+            Assert.Contains("株価100円以下なので登録しません：80円,2934", s);
+            Assert.Contains("時価総額1000億以上なので登録しません：5000億,6578", s);
+            Assert.Contains("予算額の1.2倍の120万以上なので登録しません：150万円,9318", s);
+
+            // With a Matsui My code the price is Matsui's.
+            App.get<TextBox>(f, "tbMatsuiMyCode").Text = "MONCODE";
+            App.set(f, "TbMatsuiMyCode", "MONCODE");
+            App.call(f, "updateWithComment", Day, "4588", "", "10日テスト");
+            Assert.Equal(1620, ((StockItem)items["4588"]).curPrice);
+            f.Close();
+        }
+
+        [Fact]
+        public void cycleStampsTheRunPricesBothListsOnWorkersThenSavesAndChecksSurges()
+        {
+            // Surge panel 1: the price 1% or more over the previous close, from the first check on.
+            Form1 f = startWith(c => { c.emergeGapIndexV2_1 = 0; c.emergePeakIndexV2_1 = 19; c.emergeeUpDnIndex1 = 20; c.emergeHL1 = 0; });
+            marketOpen(f);
+            App.get<TextBox>(f, "tbConfirm").Text = "3841,ワイ社\r\n";
+            App.call(f, "createHashTableFromConfirmText");
+            StockItem mine = (StockItem)table(f, "ItemHtExtracted")["3841"];
+            Assert.Empty(mine.past);
+
+            cycleAt(f, 598);
+            tick(f);
+            StockItem stamp = (StockItem)table(f, "ItemHt")["0000"];
+            Assert.Equal(Day, ((StockRate)stamp.past[0]).dt);
+            tick(f);
+            waitForWorkers(f);
+            Assert.Contains("件の銘柄について、リアルタイム情報の更新をしました。(ThreadId=2", status(f));
+            StockRate sample = (StockRate)mine.past[0];
+            Assert.Equal(1100, sample.price);
+            Assert.Equal(Day, sample.dt);
+
+            tick(f);
+            tick(f);
+            Assert.True(File.Exists("data/data.bin"));
+            Assert.True(File.Exists("data/data_extract.bin"));
+            Assert.Contains("3841,ワイ社", File.ReadAllText("report/rep_emerging.html"));
+            f.Close();
+        }
+    }
+}
