@@ -86,6 +86,46 @@ namespace CheckStock.Tests
             for (int i = 0; i < 100 && (bool)App.call(f, "isSomeThreadWorking_v2"); i++) App.pump(100);
         }
 
+        /// <summary>Mail to the local servers' mailbox (see MailTests), from an address of its own.</summary>
+        static void mailTo(Config c)
+        {
+            c.mailTo = "mailtest@localhost";
+            c.mailFrom = "monitoring@localhost";
+            c.smtpServer = "127.0.0.1";
+            c.smtpPwEncrypt = PasswordEncoder.Encrypt("", "PASSWORD_KEY_PLACEHOLDER");
+        }
+
+        /// <summary>The newest message in the mailbox, as the program's mail commands mark it.</summary>
+        static string lastMail()
+        {
+            string last = "";
+            Tool.receiveMailCommand("127.0.0.1", 110, false, "mailtest", "mailtest-pw", 1, "", ref last, null);
+            return last;
+        }
+
+        /// <summary>The subjects of the mails after that one, waiting for count of them.</summary>
+        static List<string> mailsAfter(string last, int count)
+        {
+            List<string> got = new List<string>();
+            for (int i = 0; i < 50 && got.Count < count; i++)
+            {
+                Thread.Sleep(200);
+                string l = last;
+                got = Tool.receiveMailCommand("127.0.0.1", 110, false, "mailtest", "mailtest-pw", 1000, "", ref l, null).Cast<string>().ToList();
+            }
+            return got;
+        }
+
+        /// <summary>A price sample of a check, as the price workers add them.</summary>
+        static void sample(StockItem si, int timeLineNo, int price)
+        {
+            StockRate r = new StockRate();
+            r.dt = Day.AddMinutes(10 * timeLineNo);
+            r.price = price;
+            r.timeLineNo = timeLineNo;
+            si.past.Add(r);
+        }
+
         [Fact]
         public void startCollectsFromTheSitesShowsTheCountsAndStopSaves()
         {
@@ -163,6 +203,45 @@ namespace CheckStock.Tests
             Assert.True(File.Exists("data/data.bin"));
             Assert.True(File.Exists("data/data_extract.bin"));
             Assert.Contains("3841,ワイ社", File.ReadAllText("report/rep_emerging.html"));
+            f.Close();
+        }
+
+        [Fact]
+        public void surgesAndNewRegistrationsAfterThePricesAreReportedAlertedAndMailed()
+        {
+            Form1 f = startWith(c => { mailTo(c); c.emergeMail = true; c.newRegMail = true; c.emergeMailSubjectHeader = "[監視]"; });
+            marketOpen(f);
+            App.call(f, "updateWithComment", Day, "3841", "", "10日KJ仕手株");
+            StockItem si = (StockItem)table(f, "ItemHt")["3841"];
+            si.firstOnList = DateTime.Now;
+            // Two checks: 1070 then 1100 (+3% of the previous close 1000), at the day's high.
+            StockItem stamp = new StockItem();
+            stamp.sCode = "0000";
+            sample(stamp, 0, 1);
+            sample(stamp, 1, 1);
+            table(f, "ItemHt")["0000"] = stamp;
+            sample(si, 0, 1070);
+            sample(si, 1, 1100);
+            string last = lastMail();
+
+            cycleAt(f, 300);
+            App.set(f, "RequestFastAction", true);
+            tick(f);
+            string report = File.ReadAllText("report/rep_emerging.html");
+            Assert.Contains("3841,ワイ社", report);
+            Assert.Contains("前回より<b><font size=\"+1\">3%</font></b>△上", report);
+            Assert.Contains("今がほぼ高値", report);
+            Assert.Contains("急騰急落銘柄が検出されました", alertText(f));
+            Assert.Contains("【新規登録：", File.ReadAllText("report/rep_newreg.html"));
+            List<string> mails = mailsAfter(last, 2);
+            Assert.Contains(mails, m => m.StartsWith("[監視]急騰急落配信＠") && m.Contains("ワイ社"));
+            Assert.Contains(mails, m => m.StartsWith("[監視]新規登録順配信＠"));
+
+            // Panel 1 reports a stock once a day.
+            App.set(f, "RequestFastAction", true);
+            tick(f);
+            Assert.Contains("条件1が今日二度目以上検出されました。3841", status(f));
+            Assert.False(File.Exists("report/rep_emerging.html"));
             f.Close();
         }
     }
