@@ -126,6 +126,36 @@ namespace CheckStock.Tests
             si.past.Add(r);
         }
 
+        /// <summary>Pages opened in Internet Explorer go to the IExplore stand-in, which lists them in a log.</summary>
+        static string ieLog()
+        {
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(Site.Root, "stubs") + ":" + Environment.GetEnvironmentVariable("PATH"));
+            string log = Path.GetFullPath("ie.log");
+            Environment.SetEnvironmentVariable("IEXPLORE_LOG", log);
+            return log;
+        }
+
+        static string waitFor(string file)
+        {
+            for (int i = 0; i < 50 && !File.Exists(file); i++) Thread.Sleep(100);
+            return File.ReadAllText(file);
+        }
+
+        /// <summary>3841 on the auto list with two checks, 1070 then 1100, after the "0000" stamps of the checks.</summary>
+        static StockItem twoChecks(Form1 f)
+        {
+            App.call(f, "updateWithComment", Day, "3841", "", "10日KJ仕手株");
+            StockItem si = (StockItem)table(f, "ItemHt")["3841"];
+            StockItem stamp = new StockItem();
+            stamp.sCode = "0000";
+            sample(stamp, 0, 1);
+            sample(stamp, 1, 1);
+            table(f, "ItemHt")["0000"] = stamp;
+            sample(si, 0, 1070);
+            sample(si, 1, 1100);
+            return si;
+        }
+
         [Fact]
         public void startCollectsFromTheSitesShowsTheCountsAndStopSaves()
         {
@@ -211,17 +241,9 @@ namespace CheckStock.Tests
         {
             Form1 f = startWith(c => { mailTo(c); c.emergeMail = true; c.newRegMail = true; c.emergeMailSubjectHeader = "[監視]"; });
             marketOpen(f);
-            App.call(f, "updateWithComment", Day, "3841", "", "10日KJ仕手株");
-            StockItem si = (StockItem)table(f, "ItemHt")["3841"];
-            si.firstOnList = DateTime.Now;
             // Two checks: 1070 then 1100 (+3% of the previous close 1000), at the day's high.
-            StockItem stamp = new StockItem();
-            stamp.sCode = "0000";
-            sample(stamp, 0, 1);
-            sample(stamp, 1, 1);
-            table(f, "ItemHt")["0000"] = stamp;
-            sample(si, 0, 1070);
-            sample(si, 1, 1100);
+            StockItem si = twoChecks(f);
+            si.firstOnList = DateTime.Now;
             string last = lastMail();
 
             cycleAt(f, 300);
@@ -242,6 +264,44 @@ namespace CheckStock.Tests
             tick(f);
             Assert.Contains("条件1が今日二度目以上検出されました。3841", status(f));
             Assert.False(File.Exists("report/rep_emerging.html"));
+            f.Close();
+        }
+
+        [Fact]
+        public void surgeSettingsAreCheckedAndTheDetectionTestRunsOnTheDaysChecksAfterTheClose()
+        {
+            // Panel 2: a stop-high price that falls 2% can't be.
+            Form1 f = startWith(c => { c.emergePeakIndexV2_2 = 40; c.emergeeUpDnIndex2 = 11; });
+            App.click(f, "btnStart");
+            Assert.Contains(App.Messages, m => m.Contains("急騰急落設定２：現値がSTOP高値で、2%下降▼することはありません。"));
+            Assert.Equal("監視開始", App.get<Button>(f, "btnStart").Text);
+            UcEmerge panel2 = App.get<UcEmerge>(f, "ucEmerge2");
+            panel2.cbbxEmergePeak.SelectedIndex = 0;
+            App.get<TabControl>(f, "tabControl1").SelectedIndex = 5;
+            panel2.cbbxEmergeHL.SelectedIndex = -1;
+            panel2.cbbxEmergeHL.Text = "高値";
+            App.click(f, "btnEmergeTest");
+            Assert.Contains(App.Messages, m => m.Contains("急騰急落設定２：選択肢から、選択を行ってください。"));
+            panel2.cbbxEmergeHL.SelectedIndex = 2;
+
+            marketOpen(f);
+            App.click(f, "btnEmergeTest");
+            Assert.Contains(App.Messages, m => m.Contains("ザラ場中は、この機能は利用できません。"));
+            App.set(f, "IsMarketOpen", false);
+            App.set(f, "MarketStatus", Tool.MarketStatus.Close);
+            App.click(f, "btnEmergeTest");
+            Assert.Contains(App.Messages, m => m.Contains("日中足チャートがありませんので、検出できませんでした。"));
+
+            StockItem si = twoChecks(f);
+            string log = ieLog();
+            App.click(f, "btnEmergeTest");
+            Assert.Contains("/report/rep_emerging.html", waitFor(log));
+            Assert.Contains("3841,ワイ社", File.ReadAllText("report/rep_emerging.html"));
+            Assert.Equal(3, App.get<NumericUpDown>(f, "nudEmergeNum").Value);
+            Assert.Equal(0, si.cond1ClearCounterOneDay);
+            // A second test finds it again; the report before it moves on to rep_emerging1.html.
+            App.click(f, "btnEmergeTest");
+            Assert.True(File.Exists("report/rep_emerging1.html"));
             f.Close();
         }
     }
