@@ -156,6 +156,40 @@ namespace CheckStock.Tests
             return si;
         }
 
+        /// <summary>
+        /// While it lives, a second site stand-in serves tests/pages and, at URLs with today's date,
+        /// copies of pages kept there for 2024/5/10: pairs of the page and its name for today.
+        /// </summary>
+        sealed class TodaySite : IDisposable
+        {
+            readonly Process server;
+            readonly string saved = Environment.GetEnvironmentVariable("CHECKSTOCK_SITE");
+
+            public TodaySite(params string[] pages)
+            {
+                string root = Path.Combine(Path.GetTempPath(), "cs-site-" + Guid.NewGuid().ToString("N"));
+                foreach (string file in Directory.GetFiles(Site.Pages, "*", SearchOption.AllDirectories))
+                {
+                    string copy = root + file.Substring(Site.Pages.Length);
+                    Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                    File.Copy(file, copy);
+                }
+                for (int i = 0; i < pages.Length; i += 2) File.Copy(Path.Combine(root, pages[i]), Path.Combine(root, pages[i + 1]));
+                ProcessStartInfo psi = new ProcessStartInfo("python3", "\"" + Path.Combine(Site.Root, "stubs", "sitestub.py") + "\" \"" + root + "\" 0");
+                psi.UseShellExecute = false;
+                psi.RedirectStandardOutput = true;
+                psi.RedirectStandardInput = true;
+                server = Process.Start(psi);
+                Environment.SetEnvironmentVariable("CHECKSTOCK_SITE", "http://127.0.0.1:" + server.StandardOutput.ReadLine());
+            }
+
+            public void Dispose()
+            {
+                Environment.SetEnvironmentVariable("CHECKSTOCK_SITE", saved);
+                server.Kill();
+            }
+        }
+
         [Fact]
         public void startCollectsFromTheSitesShowsTheCountsAndStopSaves()
         {
@@ -302,6 +336,59 @@ namespace CheckStock.Tests
             // A second test finds it again; the report before it moves on to rep_emerging1.html.
             App.click(f, "btnEmergeTest");
             Assert.True(File.Exists("report/rep_emerging1.html"));
+            f.Close();
+        }
+
+        [Fact]
+        public void emergeCheckerModeFiltersBySurgeRateReadsTheHourListsAndSkipsSignalsInTradingHours()
+        {
+            Form1 f = startWith(c => c.doUseOsoru = true);
+            App.get<CheckBox>(f, "ckbxEmergeOnlyMode").Checked = true;
+            Assert.Contains(App.Messages, m => m.StartsWith("注意！"));
+            Assert.Equal(9, App.get<ComboBox>(f, "cbbxFilter").SelectedIndex);
+            Assert.False(App.get<GroupBox>(f, "gpSig").Enabled);
+
+            marketOpen(f);
+            cycleAt(f, 598);
+            tick(f);
+            Assert.Equal("600", App.get<ComboBox>(f, "cbbxDuration").Text);
+            Assert.Contains("**恐るべき注目銘柄 textream 1時間以内 更新時間直近順 １～２５位 = 1件", status(f));
+            StockItem si = (StockItem)table(f, "ItemHt")["3841"];
+            Assert.Equal(1, si.rankTs);
+            cycleAt(f, 598);
+            tick(f);
+            Assert.Contains("恐るべき注目銘柄が、前回と同じ内容でした。", status(f));
+
+            si._signaled = true;
+            cycleAt(f, 5);
+            tick(f);
+            Assert.False(si._signaled);
+            Assert.False(File.Exists("report/rep_technique.html"));
+            f.Close();
+        }
+
+        [Fact]
+        public void disclosuresAndNewsOfTheMinuteGoToTheNewsPageOnceWithTheDisclosureMail()
+        {
+            Form1 f = startWith(c => { mailTo(c); c.tekijiMail = true; });
+            // In trading hours the minute's step leaves out the special-quote checks (J25).
+            marketOpen(f);
+            string last = lastMail();
+            using (new TodaySite("www.release.tdnet.info/inbs/I_list_001_20240510.html", "www.release.tdnet.info/inbs/I_list_001_" + DateTime.Now.ToString("yyyyMMdd") + ".html"))
+            {
+                App.call(f, "doEveryMin");
+                string news = File.ReadAllText("report/news.html");
+                Assert.Contains("15:00【3841】ワイ社 <a href=\"https://www.release.tdnet.info/inbs/140120240510500001.pdf\" target=_blank>業績予想の修正に関するお知らせ</a>", news);
+                Assert.DoesNotContain("ロー社", news);
+                Assert.DoesNotContain("ビッグ社", news);
+                Assert.Contains("05/10 15:30【材料】<a href=http://kabutan.jp/news/marketnews/?b=n202405100001 target=_blank>ワイ社が急反発、業績上方修正</a>", news);
+                Assert.DoesNotContain("東証大引け", news);
+                Assert.Contains(mailsAfter(last, 1), m => m.StartsWith("☆☆適時開示情報配信＠"));
+
+                // The next minute finds nothing new.
+                App.call(f, "doEveryMin");
+                Assert.Equal(news, File.ReadAllText("report/news.html"));
+            }
             f.Close();
         }
     }
