@@ -190,6 +190,14 @@ namespace CheckStock.Tests
             }
         }
 
+        /// <summary>The Yahoo history page of a code that tool reads for dt's day (three months back).</summary>
+        static string historyPage(string code, DateTime dt)
+        {
+            DateTime from = dt.AddDays(-93);
+            return "info.finance.yahoo.co.jp/history/index.html?code=" + code + ".T&sy=" + from.Year + "&sm=" + from.Month + "&sd=" + from.Day
+                + "&ey=" + dt.Year + "&em=" + dt.Month + "&ed=" + dt.Day + "&tm=d&p=1";
+        }
+
         [Fact]
         public void startCollectsFromTheSitesShowsTheCountsAndStopSaves()
         {
@@ -389,6 +397,44 @@ namespace CheckStock.Tests
                 App.call(f, "doEveryMin");
                 Assert.Equal(news, File.ReadAllText("report/news.html"));
             }
+            f.Close();
+        }
+
+        [Fact]
+        public void signalDetectionWhileStoppedReportsSignalsAndTargetsMailsThemAndStopsAgain()
+        {
+            Form1 f = startWith(c => { mailTo(c); c.doEmail = true; c.smtpAccount = "mailtest"; c.swingH = 12; });
+            marketOpen(f);
+            App.call(f, "updateWithComment", Day, "3841", "", "10日KJ仕手株");
+            StockItem si = (StockItem)table(f, "ItemHt")["3841"];
+            si.targetPrice = 1150;
+            string log = ieLog();
+            string last = lastMail();
+
+            // Stopped, the button runs a start (J4) with the request; the cycle then comes to the signal step.
+            App.click(f, "btnDetectSignal");
+            Assert.Equal("監視停止", App.get<Button>(f, "btnStart").Text);
+            App.get<System.Windows.Forms.Timer>(f, "tmrWatch").Stop();
+            App.set(f, "DtNow", Day.AddHours(6));
+            App.set(f, "IsMarketOpen", false);
+            App.set(f, "MarketStatus", Tool.MarketStatus.Close);
+            using (new TodaySite(historyPage("3841", Day), historyPage("3841", DateTime.Now)))
+            {
+                cycleAt(f, 5);
+                tick(f);
+            }
+            string technique = File.ReadAllText("report/rep_technique.html");
+            Assert.Contains("<a href=mailto:mailtest?subject=[ATF]／0000／銘柄／／買／指値>", technique);
+            Assert.Contains("3841,ワイ社", technique);
+            Assert.Contains("スイング高", technique);
+            Assert.Contains("/report/rep_technique.html", waitFor(log));
+            Assert.Equal(System.Drawing.Color.Yellow, ((StockItemUc)table(f, "ItemUcHt")["3841"]).sLink.llName.BackColor);
+            Assert.Contains("買指値：1150, 現値：1100", File.ReadAllText("report/rep_reach.html"));
+            List<string> mails = mailsAfter(last, 2);
+            Assert.Contains(mails, m => m.StartsWith("☆シグナル定期配信＠"));
+            Assert.Contains(mails, m => m.StartsWith("★指値到達度の定期配信＠"));
+            Assert.Contains("監視停止中のシグナル検出指示でしたので、監視タイマーを停止しました。", status(f));
+            Assert.Equal("監視開始", App.get<Button>(f, "btnStart").Text);
             f.Close();
         }
     }
