@@ -198,6 +198,22 @@ namespace CheckStock.Tests
                 + "&ey=" + dt.Year + "&em=" + dt.Month + "&ed=" + dt.Day + "&tm=d&p=1";
         }
 
+        /// <summary>Answers the next message boxes in turn, then OK again.</summary>
+        static void answers(params DialogResult[] seq)
+        {
+            int start = App.Messages.Count;
+            App.Answer = seq[0];
+            System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
+            t.Interval = 10;
+            t.Tick += (s, e) =>
+            {
+                int n = App.Messages.Count - start;
+                App.Answer = n < seq.Length ? seq[n] : DialogResult.OK;
+                if (seq.Length <= n) t.Stop();
+            };
+            t.Start();
+        }
+
         [Fact]
         public void startCollectsFromTheSitesShowsTheCountsAndStopSaves()
         {
@@ -435,6 +451,54 @@ namespace CheckStock.Tests
             Assert.Contains(mails, m => m.StartsWith("★指値到達度の定期配信＠"));
             Assert.Contains("監視停止中のシグナル検出指示でしたので、監視タイマーを停止しました。", status(f));
             Assert.Equal("監視開始", App.get<Button>(f, "btnStart").Text);
+            f.Close();
+        }
+
+        [Fact]
+        public void deletionConditionsAppliedNowRemoveFromTheChosenListAndKeepCodesOut()
+        {
+            Form1 f = startWith(c => { });
+            marketOpen(f);
+            Hashtable items = table(f, "ItemHt");
+            App.call(f, "updateWithComment", Day, "3841", "", "a");
+            App.call(f, "updateWithComment", Day, "6578", "", "b");
+            App.call(f, "updateWithComment", Day, "2934", "", "c");
+            ((StockItem)items["2934"]).check1 = true;
+            TextBox myList = App.get<TextBox>(f, "tbConfirm");
+            myList.Text = "6578,ビッグ社\r\n3841,ワイ社";
+            App.call(f, "createHashTableFromConfirmText");
+
+            TabControl tabs = App.get<TabControl>(f, "tabControl1");
+            tabs.SelectedIndex = 4;
+            App.get<NumericUpDown>(f, "nudMaxMarketCap").Value = 1000;
+            App.get<NumericUpDown>(f, "nudMinPrice").Value = 100;
+            App.click(f, "btnDelNow");
+            Assert.Contains("削除する監視リストを、左側のプルダウンで選択してください。", status(f));
+
+            ComboBox list = App.get<ComboBox>(f, "cbbxDelNow");
+            list.SelectedIndex = 2;
+            answers(DialogResult.Yes, DialogResult.No);
+            App.click(f, "btnDelNow");
+            Assert.Contains("時価総額1000億以上なので削除しました：5000億,6578", status(f));
+            Assert.Null(items["6578"]);
+            Assert.NotNull(items["3841"]);
+            Assert.NotNull(items["2934"]);
+            App.call(f, "updateWithComment", Day, "6578", "", "b");
+            Assert.Contains("一度削除された銘柄のため、新規登録は行いません：6578", status(f));
+
+            // The second box's "Yes" keeps the list; "No" deletes.
+            list.SelectedIndex = 1;
+            answers(DialogResult.Yes, DialogResult.Yes);
+            App.click(f, "btnDelNow");
+            Assert.NotNull(table(f, "ItemHtExtracted")["6578"]);
+            answers(DialogResult.Yes, DialogResult.No);
+            App.click(f, "btnDelNow");
+            Assert.Null(table(f, "ItemHtExtracted")["6578"]);
+            Assert.StartsWith("3841,ワイ社", myList.Text);
+            Assert.DoesNotContain("6578", myList.Text);
+
+            tabs.SelectedIndex = 0;
+            Assert.Contains("銘柄条件を変更した場合、再度シグナル検出をしてください。", status(f));
             f.Close();
         }
     }
