@@ -257,8 +257,8 @@ namespace CheckStock.Tests
             Assert.Contains("予算額の1.2倍の120万以上なので登録しません：150万円,9318", s);
 
             // With a Matsui My code the price is Matsui's.
-            App.get<TextBox>(f, "tbMatsuiMyCode").Text = "MONCODE";
-            App.set(f, "TbMatsuiMyCode", "MONCODE");
+            App.get<TextBox>(f, "tbMatsuiMyCode").Text = "TESTCODE";
+            App.set(f, "TbMatsuiMyCode", "TESTCODE");
             App.call(f, "updateWithComment", Day, "4588", "", "10日テスト");
             Assert.Equal(1620, ((StockItem)items["4588"]).curPrice);
             f.Close();
@@ -499,6 +499,26 @@ namespace CheckStock.Tests
 
             tabs.SelectedIndex = 0;
             Assert.Contains("銘柄条件を変更した場合、再度シグナル検出をしてください。", status(f));
+            f.Close();
+        }
+
+        [Fact]
+        public void specialQuoteModeChecksMatsuisQuotePagesEveryMinuteAndReportsAndMailsThem()
+        {
+            Form1 f = startWith(c => { mailTo(c); c.tokuOnlyMode = true; c.matsuiMyCode = "TESTCODE"; c.emergeMailSubjectHeader = "[特]"; });
+            Assert.False(App.get<CheckBox>(f, "ckbxUseKabutanTech").Enabled);
+            App.set(f, "TbMatsuiMyCode", "TESTCODE");
+            App.set(f, "IsMarketOpen", false);
+            App.set(f, "MarketStatus", Tool.MarketStatus.Close);
+            string last = lastMail();
+            // Outside trading hours the minute's step reads the special quotes (500 pages at most).
+            App.call(f, "doEveryMin");
+            Assert.Equal("4588,マツ社,特買,1650,10:05", App.get<Config>(f, "Cfg").latestTokuItem);
+            string report = File.ReadAllText("report/rep_toku.html");
+            Assert.Contains("4588", report);
+            Assert.Contains("マツ社", report);
+            Assert.True(File.Exists("report/toku-today" + DateTime.Now.ToString("yyyyMMdd") + ".csv"));
+            Assert.Contains(mailsAfter(last, 1), m => m.StartsWith("[特]特買い＠") && m.Contains("マツ社"));
             f.Close();
         }
     }
