@@ -501,7 +501,7 @@ namespace CheckStock
 				rptFileName = "rep_yahoo_pf.html";
 			} else if (str[0].StartsWith( "株探ニュース★本日の")) {  
 				rptFileName = "rep_kabutan.html";
-			} else if (str[0].StartsWith( "株探ニュース★トレンド")) {  
+			} else if (str[0].StartsWith( "株探ニュース★業種トレンド")) {  
 				rptFileName = "rep_kabutan_trend.html";
 			} else if (str[0].StartsWith( "株探★銘柄探索")) {  
 				rptFileName = "rep_kabutan_tansaku.html";
