@@ -99,7 +99,6 @@ namespace CheckStock.Tests
 
             source.SelectedIndex = 4;
             Assert.True(App.get<Button>(f, "btnNarrowWebPage").Enabled);
-            App.set(f, "IsNarrowing", true);
             Assert.Equal(2, App.call(f, "kabutanScreeningParse", Tool.httpGet("https://kabutan.jp/tansaku/?mode=2_12&market=0&page=1", Encoding.UTF8), true));
             Assert.Equal(0, App.call(f, "kabutanScreeningParse", Tool.httpGet("https://kabutan.jp/tansaku/?mode=2_12&market=0&page=2", Encoding.UTF8), true));
             App.call(f, "narrowList");
@@ -321,8 +320,10 @@ namespace CheckStock.Tests
         public void externalViewerShowsTheStockWhenItsMeaningIsReversed()
         {
             Form1 f = startUsed();
-            string viewer = Path.GetFullPath("viewer.sh"), viewerLog = Path.GetFullPath("viewer.log");
-            File.WriteAllText(viewer, "#!/bin/sh\necho \"$*\" >> " + viewerLog + "\n");
+            string dir = Directory.GetCurrentDirectory();
+            string viewer = dir + "/viewer/view.sh", viewerLog = dir + "/viewer.log";
+            Directory.CreateDirectory("viewer");
+            File.WriteAllText(viewer, "#!/bin/sh\necho \"$(pwd) $*\" >> " + viewerLog + "\n");
             Process.Start("chmod", "+x " + viewer).WaitForExit();
             TextBox path = App.get<TextBox>(f, "tbAltViewerPath");
             DataObject drop = new DataObject(DataFormats.FileDrop, new[] { viewer, "other" });
@@ -330,11 +331,11 @@ namespace CheckStock.Tests
             Assert.Equal(viewer, path.Text);
             f.tbAltViewerParam.Text = "-C%CODE% -D1";
             App.get<CheckBox>(f, "ckbxAltViewerPrimary").Checked = true;
-            string dir = Directory.GetCurrentDirectory();
             extracted(f).Text = "7203,トヨタ自動車\r\n3697,ＳＨＩＦＴ\r\n";
             App.click(f, "btnReportWin");
             for (int i = 0; i < 100 && !File.Exists(viewerLog); i++) Thread.Sleep(50);
-            Assert.Equal("-C7203 -D1\n", File.ReadAllText(viewerLog));
+            // It runs in its own folder; the program's folder is restored.
+            Assert.Equal(dir + "/viewer -C7203 -D1\n", File.ReadAllText(viewerLog));
             Assert.Equal(dir, Directory.GetCurrentDirectory());
             Assert.False(f.FrmSummary.Visible);
 
