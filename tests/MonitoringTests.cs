@@ -240,14 +240,16 @@ namespace CheckStock.Tests
         {
             Form1 f = startWith(c => { c.minPrice = 100; c.maxMarketCap = 1000; c.budgetLimit = 100; });
             marketOpen(f);
-            // 仕手株研究所 of the monitoring run: five days back from DtNow, one code a page.
-            object[] args = { Day, "" };
+            // 仕手株研究所 of the monitoring run: five days back from DtNow (its pages of 2024/6/14), one code a page.
+            DateTime day = new DateTime(2024, 6, 14, 10, 0, 0);
+            App.set(f, "DtNow", day);
+            object[] args = { day, "" };
             App.call(f, "readShitekabuKen", args);
-            Assert.Contains("C 仕手株研究所2024/05/10 = 4件", (string)args[1]);
+            Assert.Contains("C 仕手株研究所2024/06/14 = 4件", (string)args[1]);
             Hashtable items = table(f, "ItemHt");
             StockItem ok = (StockItem)items["3841"];
             Assert.Equal(1100, ok.curPrice);
-            Assert.StartsWith("10日KJ仕手株研究所 ワイ社(3841)", ok.myMemo);
+            Assert.StartsWith("14日KJ仕手株研究所 ワイ社(3841)", ok.myMemo);
             Assert.Null(items["2934"]);
             Assert.Null(items["6578"]);
             Assert.Null(items["9318"]);
