@@ -64,7 +64,8 @@ namespace CheckStock.Tests
 
         /// <summary>
         /// Holds off the steps the clock starts on their own (the morning, 9:00 and 20:00 steps and
-        /// the every-minute step) and puts the countdown just before the cycle step given.
+        /// the every-minute step), makes the trading day the last used day, and puts the countdown
+        /// just before the cycle step given.
         /// </summary>
         static void cycleAt(Form1 f, int secLeft)
         {
@@ -72,6 +73,7 @@ namespace CheckStock.Tests
             App.set(f, "IsFirstPast9", true);
             App.set(f, "DoStartEveryMin", false);
             App.get<Config>(f, "Cfg").lastStopData = DateTime.Today.AddHours(20).ToString();
+            App.get<Config>(f, "Cfg").lastUsed = Day;
             App.set(f, "SecLeft", secLeft + 1);
         }
 
@@ -429,17 +431,25 @@ namespace CheckStock.Tests
             string log = ieLog();
             string last = lastMail();
 
-            // Stopped, the button runs a start (J4) with the request; the cycle then comes to the signal step.
+            // Stopped, the button runs a start (J4) with the request. After the close the cycle then
+            // takes the prices once, and the request moves the countdown on to the signal step.
             App.click(f, "btnDetectSignal");
             Assert.Equal("監視停止", App.get<Button>(f, "btnStart").Text);
             App.get<System.Windows.Forms.Timer>(f, "tmrWatch").Stop();
             App.set(f, "DtNow", Day.AddHours(6));
             App.set(f, "IsMarketOpen", false);
             App.set(f, "MarketStatus", Tool.MarketStatus.Close);
+            App.get<Config>(f, "Cfg").didGetPriceAfterCloseOrCloseDay = false;
+            cycleAt(f, 598);
+            tick(f);
+            tick(f);
+            waitForWorkers(f);
+            tick(f);
+            tick(f);
+            Assert.Equal(8, App.get<int>(f, "SecLeft"));
             using (new TodaySite(historyPage("3841", Day), historyPage("3841", DateTime.Now)))
             {
-                cycleAt(f, 5);
-                tick(f);
+                for (int i = 0; i < 3; i++) tick(f);
             }
             string technique = File.ReadAllText("report/rep_technique.html");
             Assert.Contains("<a href=mailto:mailtest?subject=[ATF]／0000／銘柄／／買／指値>", technique);
