@@ -533,5 +533,129 @@ namespace CheckStock.Tests
             Assert.Contains(mailsAfter(last, 1), m => m.StartsWith("[特]特買い＠") && m.Contains("マツ社"));
             f.Close();
         }
+
+        [Fact]
+        public void startIsRefusedWithoutTheMatsuiCodeItNeedsAndMailWithoutItsSettings()
+        {
+            Form1 f = startWith(c => c.doUseMatsui = true);
+            App.click(f, "btnStart");
+            Assert.Contains(App.Messages, m => m.Contains("設定タブにて、松井証券のＭｙコードが入っていません。"));
+            App.get<CheckBox>(f, "ckbxUseMatsui").Checked = false;
+            App.get<ComboBox>(f, "cbbxEmergePsMagRate").SelectedIndex = 1;
+            App.click(f, "btnStart");
+            Assert.Contains(App.Messages, m => m.Contains("急騰急落で出来高条件を指定すると、リアルタイムで出来高取得するため松井証券アクセスが必要です。"));
+            Assert.Equal("監視開始", App.get<Button>(f, "btnStart").Text);
+            // Mail is only turned on with its settings.
+            CheckBox mail = App.get<CheckBox>(f, "ckbxDoEmail");
+            mail.Checked = true;
+            Assert.Contains(App.Messages, m => m.Contains("メール設定の「送信先アドレス」が設定されていません。"));
+            Assert.False(mail.Checked);
+            f.Close();
+        }
+
+        [Fact]
+        public void cycleCollectsInTheEveningWaitsForBusyWorkersAndResetsTheMatsuiCodeOnceADay()
+        {
+            Form1 f = startWith(c => { c.doUseKabutanTech = true; c.matsuiMyCode = "TESTCODE"; });
+            App.click(f, "btnStart");
+            App.get<System.Windows.Forms.Timer>(f, "tmrWatch").Stop();
+
+            // After 18:40 the collection runs once and asks for the signals.
+            App.set(f, "DtNow", Day.Date.AddHours(18.75));
+            App.set(f, "IsMarketOpen", false);
+            App.set(f, "MarketStatus", Tool.MarketStatus.Close);
+            App.get<ListBox>(f, "lbStatus").Items.Clear();
+            cycleAt(f, 300);
+            tick(f);
+            Assert.Contains("Traders's Web ストップ高安銘柄一覧", status(f));
+            Assert.Contains("シグナル検出を予約しました。", status(f));
+            Assert.Equal(2, App.get<int>(f, "DoRequestTechique"));
+            App.get<ListBox>(f, "lbStatus").Items.Clear();
+            tick(f);
+            Assert.DoesNotContain("Traders's Web", status(f));
+
+            // Steps that need the prices wait for the workers.
+            App.get<ThreadParam>(f, "ThreadParam1").isWorking = true;
+            cycleAt(f, 599);
+            tick(f);
+            Assert.Contains("バックグラウンドでの株価更新が終えていないので、今回の更新を見合わせました①", status(f));
+            cycleAt(f, 5);
+            tick(f);
+            Assert.Equal(20, App.get<int>(f, "SecLeft"));
+            Assert.Contains("指値到達度、シグナル処理を１５秒先送りしました。", status(f));
+            App.get<ThreadParam>(f, "ThreadParam1").isWorking = false;
+
+            // The daily reset (5:00) logs the Matsui code out and drops the day's margin files.
+            Config cfg = App.get<Config>(f, "Cfg");
+            cfg.lastUsedMatsui = Day.AddDays(-1).Date.AddHours(5);
+            File.WriteAllText("data/d_margin_list.csv", "");
+            File.WriteAllText("data/jsf-1.html", "");
+            App.call(f, "resetMatsuiAndOthersWhenDayChanged", Day);
+            Assert.Equal("", App.get<TextBox>(f, "tbMatsuiMyCode").Text);
+            Assert.False(File.Exists("data/d_margin_list.csv"));
+            Assert.False(File.Exists("data/jsf-1.html"));
+            Assert.Equal(Day.Date.AddHours(5), cfg.lastUsedMatsui);
+            App.get<TextBox>(f, "tbMatsuiMyCode").Text = "TESTCODE";
+            App.call(f, "resetMatsuiAndOthersWhenDayChanged", Day.AddHours(12));
+            Assert.Equal("TESTCODE", App.get<TextBox>(f, "tbMatsuiMyCode").Text);
+            f.Close();
+        }
+
+        [Fact]
+        public void surgePanelConditionsTestTheOpenThePriceTheMovesAndTheHighOrLow()
+        {
+            Form1 f = startWith(c => { });
+            UcEmerge panel = App.get<UcEmerge>(f, "ucEmerge1");
+            EmergeParam ep = new EmergeParam();
+            ep.psMagRate = "---";
+            ep.emergeUpperMC = 500;
+            ep.emergeUpperMCUpDnMinus = 1;
+            ep.emergeLowerMC = 50;
+            ep.emergeYestPrice = 200;
+            // Combo indexes (open, price, move nBefore+2 back, move nBefore back, high/low), the day's
+            // prices after a previous close of 1000, and the price of each check (one a check).
+            Func<int[], int[], int[], bool> emerges = (combos, day, checks) =>
+            {
+                panel.cbbxEmergeGap.SelectedIndex = combos[0];
+                panel.cbbxEmergePeak.SelectedIndex = combos[1];
+                panel.cbbxEmergeUpDn2.SelectedIndex = combos[2];
+                panel.cbbxEmergeUpDn.SelectedIndex = combos[3];
+                panel.cbbxEmergeHL.SelectedIndex = combos[4];
+                StockItem si = new StockItem();
+                si.sCode = "3841";
+                si.lastPrice = 1000;
+                si.startPrice = day[0];
+                si.highPrice = day[1];
+                si.lowPrice = day[2];
+                si.marketCap = day[3];
+                for (int i = 0; i < checks.Length; i++) sample(si, i, checks[i]);
+                bool found = false;
+                string msg = "";
+                panel.checkEmerge(si, null, ep, checks.Length - 1, "10:00 ", 1, 3, ref found, ref msg);
+                return found;
+            };
+            int[] none = { 0, 0, 20, 20, 0 };
+            Assert.True(emerges(new[] { 3, 0, 20, 20, 0 }, new[] { 1030, 1040, 1030, 100 }, new[] { 1030, 1040 }));   // open 3% up
+            Assert.False(emerges(new[] { 3, 0, 20, 20, 0 }, new[] { 1020, 1040, 1020, 100 }, new[] { 1030, 1040 }));
+            Assert.True(emerges(new[] { 12, 0, 20, 20, 0 }, new[] { 970, 980, 960, 100 }, new[] { 970, 960 }));       // open 3% down
+            Assert.True(emerges(new[] { 34, 0, 20, 20, 0 }, new[] { 1300, 1300, 1300, 100 }, new[] { 1300, 1300 }));  // opened at the stop
+            Assert.True(emerges(new[] { 0, 2, 20, 20, 0 }, new[] { 1050, 1100, 1040, 100 }, new[] { 1080, 1060 }));   // 3% under the high
+            Assert.True(emerges(new[] { 0, 11, 20, 20, 0 }, new[] { 990, 995, 950, 100 }, new[] { 970, 960 }));       // 3% under the close
+            Assert.True(emerges(new[] { 0, 29, 20, 20, 0 }, new[] { 900, 900, 700, 100 }, new[] { 750, 700 }));       // at stop low
+            Assert.True(emerges(new[] { 0, 45, 20, 20, 0 }, new[] { 1100, 1260, 1100, 100 }, new[] { 1200, 1260 }));  // within 5% of the upper limit
+            Assert.False(emerges(new[] { 0, 45, 20, 20, 0 }, new[] { 1100, 1260, 1100, 100 }, new[] { 1260, 1200 }));
+            Assert.True(emerges(new[] { 0, 0, 1, 20, 0 }, new[] { 1000, 1025, 1000, 100 }, new[] { 1000, 1005, 1010, 1025 })); // 2% up on 3 checks back
+            Assert.False(emerges(new[] { 0, 0, 20, 1, 0 }, new[] { 1000, 1025, 1000, 100 }, new[] { 1000, 1005, 1010, 1025 })); // but 1.5% on the last
+            Assert.True(emerges(new[] { 0, 0, 20, 10, 2 }, new[] { 1010, 1015, 990, 100 }, new[] { 1010, 995 }));    // 1% down, near the low
+            Assert.False(emerges(new[] { 0, 0, 20, 10, 1 }, new[] { 1010, 1015, 990, 100 }, new[] { 1010, 995 }));   // not near the high
+            // A large cap needs 1% less of a move.
+            Assert.False(emerges(new[] { 0, 0, 20, 1, 0 }, new[] { 1000, 1015, 1000, 100 }, new[] { 1000, 1015 }));
+            Assert.True(emerges(new[] { 0, 0, 20, 1, 0 }, new[] { 1000, 1015, 1000, 600 }, new[] { 1000, 1015 }));
+            // The day's first check can't show a move.
+            Assert.True(emerges(new[] { 0, 19, 20, 20, 0 }, new[] { 1000, 1015, 1000, 100 }, new[] { 1015 }));
+            Assert.False(emerges(new[] { 0, 19, 20, 1, 0 }, new[] { 1000, 1015, 1000, 100 }, new[] { 1015 }));
+            Assert.False(emerges(none, new[] { 1000, 1015, 1000, 100 }, new[] { 1000, 1015 }));
+            f.Close();
+        }
     }
 }
