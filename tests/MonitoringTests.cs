@@ -269,7 +269,7 @@ namespace CheckStock.Tests
         }
 
         [Fact]
-        public void cycleStampsTheRunPricesBothListsOnWorkersThenSavesAndChecksSurges()
+        public void cycleStampsTheCheckPricesTheListsOnWorkersThenSavesAndChecksSurges()
         {
             // Surge panel 1: the price 1% or more over the previous close, from the first check on.
             Form1 f = startWith(c => { c.emergeGapIndexV2_1 = 0; c.emergePeakIndexV2_1 = 19; c.emergeeUpDnIndex1 = 20; c.emergeHL1 = 0; });
@@ -285,7 +285,9 @@ namespace CheckStock.Tests
             Assert.Equal(Day, ((StockRate)stamp.past[0]).dt);
             tick(f);
             waitForWorkers(f);
+            // Two workers without a licence key.
             Assert.Contains("件の銘柄について、リアルタイム情報の更新をしました。(ThreadId=2", status(f));
+            Assert.DoesNotContain("(ThreadId=3", status(f));
             StockRate sample = (StockRate)mine.past[0];
             Assert.Equal(1100, sample.price);
             Assert.Equal(Day, sample.dt);
@@ -299,13 +301,15 @@ namespace CheckStock.Tests
         }
 
         [Fact]
-        public void surgesAndNewRegistrationsAfterThePricesAreReportedAlertedAndMailed()
+        public void targetsSurgesAndNewRegistrationsAfterThePricesAreReportedAlertedAndMailed()
         {
-            Form1 f = startWith(c => { mailTo(c); c.emergeMail = true; c.newRegMail = true; c.emergeMailSubjectHeader = "[監視]"; });
+            Form1 f = startWith(c => { mailTo(c); c.doEmail = true; c.emergeMail = true; c.newRegMail = true; c.emergeMailSubjectHeader = "[監視]"; });
             marketOpen(f);
-            // Two checks: 1070 then 1100 (+3% of the previous close 1000), at the day's high.
+            // Two checks: 1070 then 1100 (+3% of the previous close 1000), at the day's high,
+            // registered just now and 0.5% under its target.
             StockItem si = twoChecks(f);
             si.firstOnList = DateTime.Now;
+            si.targetPrice = 1105;
             string last = lastMail();
 
             cycleAt(f, 300);
@@ -317,7 +321,8 @@ namespace CheckStock.Tests
             Assert.Contains("今がほぼ高値", report);
             Assert.Contains("急騰急落銘柄が検出されました", alertText(f));
             Assert.Contains("【新規登録：", File.ReadAllText("report/rep_newreg.html"));
-            List<string> mails = mailsAfter(last, 2);
+            List<string> mails = mailsAfter(last, 3);
+            Assert.Contains(mails, m => m.StartsWith("★★速報配信＠"));
             Assert.Contains(mails, m => m.StartsWith("[監視]急騰急落配信＠") && m.Contains("ワイ社"));
             Assert.Contains(mails, m => m.StartsWith("[監視]新規登録順配信＠"));
 
