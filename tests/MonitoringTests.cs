@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Text;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using CheckStock;
@@ -21,7 +19,6 @@ namespace CheckStock.Tests
     /// </summary>
     public class MonitoringTests
     {
-        const string Maildir = "/home/mailtest/Maildir";
         static readonly DateTime Day = new DateTime(2024, 5, 10, 10, 0, 0);
 
         /// <summary>Starts Form1 as Main does on a saved configuration, so it is not the first use.</summary>
@@ -60,7 +57,6 @@ namespace CheckStock.Tests
         {
             return App.get<TextBox>(App.get<FormAlert>(f, "FrmAlert"), "tbMsg").Text;
         }
-
 
         /// <summary>
         /// Holds off the steps the clock starts on their own (the morning, 9:00 and 20:00 steps and
@@ -131,7 +127,9 @@ namespace CheckStock.Tests
         /// <summary>Pages opened in Internet Explorer go to the IExplore stand-in, which lists them in a log.</summary>
         static string ieLog()
         {
-            Environment.SetEnvironmentVariable("PATH", Path.Combine(Site.Root, "stubs") + ":" + Environment.GetEnvironmentVariable("PATH"));
+            string stubs = Path.Combine(Site.Root, "stubs");
+            if (!Environment.GetEnvironmentVariable("PATH").StartsWith(stubs + ":"))
+                Environment.SetEnvironmentVariable("PATH", stubs + ":" + Environment.GetEnvironmentVariable("PATH"));
             string log = Path.GetFullPath("ie.log");
             Environment.SetEnvironmentVariable("IEXPLORE_LOG", log);
             return log;
@@ -166,10 +164,11 @@ namespace CheckStock.Tests
         {
             readonly Process server;
             readonly string saved = Environment.GetEnvironmentVariable("CHECKSTOCK_SITE");
+            readonly string root;
 
             public TodaySite(params string[] pages)
             {
-                string root = Path.Combine(Path.GetTempPath(), "cs-site-" + Guid.NewGuid().ToString("N"));
+                root = Path.Combine(Path.GetTempPath(), "cs-site-" + Guid.NewGuid().ToString("N"));
                 foreach (string file in Directory.GetFiles(Site.Pages, "*", SearchOption.AllDirectories))
                 {
                     string copy = root + file.Substring(Site.Pages.Length);
@@ -189,10 +188,12 @@ namespace CheckStock.Tests
             {
                 Environment.SetEnvironmentVariable("CHECKSTOCK_SITE", saved);
                 server.Kill();
+                server.WaitForExit();
+                Directory.Delete(root, true);
             }
         }
 
-        /// <summary>The Yahoo history page of a code that tool reads for dt's day (three months back).</summary>
+        /// <summary>The page of a code's Yahoo history that Tool.yahooHistory reads first for dt's day.</summary>
         static string historyPage(string code, DateTime dt)
         {
             DateTime from = dt.AddDays(-93);
@@ -229,6 +230,7 @@ namespace CheckStock.Tests
             Assert.False(App.get<TextBox>(f, "tbConfirm").Enabled);
             Assert.True(App.get<System.Windows.Forms.Timer>(f, "tmrWatch").Enabled);
 
+            File.Delete("data/data.bin");
             App.click(f, "btnStart");
             Assert.Equal("監視開始", App.get<Button>(f, "btnStart").Text);
             Assert.True(App.get<TextBox>(f, "tbConfirm").Enabled);
@@ -292,6 +294,8 @@ namespace CheckStock.Tests
             Assert.Equal(1100, sample.price);
             Assert.Equal(Day, sample.dt);
 
+            File.Delete("data/data.bin");
+            File.Delete("data/data_extract.bin");
             tick(f);
             tick(f);
             Assert.True(File.Exists("data/data.bin"));
