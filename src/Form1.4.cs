@@ -640,6 +640,7 @@ namespace CheckStock
             // scale by itself.
             this.tbGraphX_Scroll(null, null);
             this.tbGraphY.Value = Cfg.chartGraphY;
+            this.tbGraphY_Scroll(null, null);
 
             this.cbbxMinPerformTimesForReport.Text = Cfg.minPerformTimesForReport.ToString();
 

@@ -130,7 +130,7 @@ namespace CheckStock
         {
             return sh.yestLast <= 0 ? 0 : (sh.high - sh.low) * 100.0 / sh.yestLast;
         }
-        // 場中の騰落(始値→終値)の合計。mode 0は前日終値比%、1は制限値幅比%
+        // 場中の騰落(始値→終値)の合計。mode 0は前日終値比、1は制限値幅比(呼び出し側が100倍して%で出す)
         public static void getDaytradeRateForDefinedDays(List<StockHist> h, int start, int days, int mode, out double rate)
         {
             rate = 0;
@@ -138,7 +138,7 @@ namespace CheckStock
             {
                 if (h[i].yestLast <= 0) continue;
                 double width = mode == 0 ? h[i].yestLast : getPriceWidth(h[i].yestLast);
-                rate += (h[i].end - h[i].start) * 100.0 / width;
+                rate += (h[i].end - h[i].start) / width;
             }
         }
         // 窓開け(前日終値→始値、%)の合計。mode 0は上窓だけ、1は下窓だけ(負の値)
