@@ -28,6 +28,7 @@ namespace CheckStock.Tests
             if (stockRatio != null) File.WriteAllText("data/stockratio.csv", stockRatio, sjis);
             if (oneDayShort != null) File.WriteAllText("data/d_margin_list.csv", oneDayShort, sjis);
             Form1 f = App.start("/share");
+            App.set(f, "MarketStatus", Tool.MarketStatus.Holiday);   // read from the clock at load
             App.get<TabControl>(f, "tabControl1").SelectedIndex = 0;
             return f;
         }
@@ -95,6 +96,93 @@ namespace CheckStock.Tests
             var l = new List<string>();
             for (int i = Math.Max(0, lb.Items.Count - n); i < lb.Items.Count; i++) l.Add(lb.Items[i].ToString());
             return l;
+        }
+
+        [Fact]
+        public void myListIsBuiltFromItsTextWithIndexFundsBasicsAndPricesAndSaved()
+        {
+            Form1 f = start(null, "7203,トヨタ自動車,貸借,1000000,50,30,5,5,5\r\n", null);
+            Hashtable my = App.get<Hashtable>(f, "ItemHtExtracted");
+            TextBox text = App.get<TextBox>(f, "tbConfirm");
+
+            // Before the open no price is had, so a new code stays out; a tab is not a separator
+            // unless the user agrees to turn tabs into commas.
+            App.set(f, "MarketStatus", Tool.MarketStatus.BeforeOpen);
+            App.Answer = DialogResult.No;
+            text.Text = "7203\tトヨタ\r\n1321,日経225";
+            App.call(f, "createHashTableFromConfirmText");
+            Assert.StartsWith("7203\tトヨタ\r\n", text.Text);
+            Assert.Equal(0, my.Count);
+            Assert.Contains(App.Messages, m => m.Contains("タブ区切りがあります"));
+            Assert.Contains(lastStatus(f, 30), s => s.Contains("４桁で無いため") && s.Contains("7203\tトヨタ"));
+            Assert.Contains(lastStatus(f, 30), s => s.Contains("基本データが取得できませんでした：1321"));
+
+            // After the close: tabs become commas, the missing index funds are appended, new codes
+            // get their basics and prices, a memo fills an empty one, an unlisted code goes unless
+            // it is checked.
+            App.set(f, "MarketStatus", Tool.MarketStatus.Close);
+            App.Answer = DialogResult.Yes;
+            StockItem listed = item("8306", "三菱UFJ", 1200, 1200);
+            listed.myMemo = "";
+            my["8306"] = listed;
+            my["6758"] = item("6758", "ソニー", 3000, 3000);
+            my["6501"] = item("6501", "日立", 9000, 9000);
+            ((StockItem)my["6501"]).check1 = true;
+            text.Text = "7203\tトヨタ\r\n# 候補\r\n8306,三菱UFJ,メガバンク\r\n9999,無い銘柄\r\n1321,日経225";
+            App.call(f, "createHashTableFromConfirmText");
+            Assert.Equal("7203,トヨタ\r\n# 候補\r\n8306,三菱UFJ,メガバンク\r\n9999,無い銘柄\r\n1321,日経225\r\n"
+                + "1551,JASDAQ-TOP20上場投信,★ジャス２０★指標用\r\n1563,マザーズ･コア上場投信,★マザーズ・コア上場★指標用\r\n", text.Text);
+            var keys = new List<string>();
+            foreach (string k in my.Keys) keys.Add(k);
+            keys.Sort();
+            Assert.Equal(new[] { "1321", "6501", "7203", "8306" }, keys);
+            StockItem toyota = (StockItem)my["7203"];
+            Assert.Equal("トヨタ自動車", toyota.sName);
+            Assert.Equal(3450, toyota.curPrice);
+            Assert.Equal(100, toyota.sUnit);
+            Assert.Equal(1, toyota.myListLineOrder);
+            Assert.Equal(38900, ((StockItem)my["1321"]).curPrice);
+            Assert.Equal("メガバンク", listed.myMemo);
+
+            f.lbData.SelectedIndex = 2;
+            Assert.Equal("4件", App.get<Label>(f, "lblCount").Text);
+            f.Close();
+            App.pump();
+            var saved = (Hashtable)Tool.LoadFromBinaryFile("data/data_extract.bin");
+            Assert.Equal(4, saved.Count);
+            Assert.StartsWith("7203,トヨタ", Config.ReadFile("data/CheckStock.xml").confirmStocks);
+        }
+
+        [Fact]
+        public void myListNamesAreFilledInAndClearedByItsButtons()
+        {
+            Form1 f = start(null, "7203,トヨタ自動車,貸借,1000000,50,30,5,5,5\r\n", null);
+            TextBox text = App.get<TextBox>(f, "tbConfirm");
+            App.get<TabControl>(f, "tabControl1").SelectedTab = (TabPage)text.Parent;
+            // A code from the shareholder table, a name through the Nikkei search; a named line stays.
+            text.Text = "７２０３\r\nファーストリテイリング\r\n8306,三菱UFJ,メガバンク";
+            App.click(f, "btnAddsNameToMyList");
+            Assert.Equal("7203,トヨタ自動車\r\n9983,ファーストリテイリング\r\n8306,三菱UFJ,メガバンク\r\n", text.Text);
+            App.click(f, "btnMyListClear");
+            Assert.Equal("", text.Text);
+            f.Close();
+        }
+
+        [Fact]
+        public void liteFreeAfterTheTrialRefusesToStartWithAMyListOverTheLimit()
+        {
+            App.workFolder();
+            Directory.CreateDirectory("data");
+            Config.WriteFile("data/CheckStock.xml", new Config());
+            Form1 f = App.start("/free");
+            App.set(f, "TimeSpanAfter1stUse", TimeSpan.FromDays(SyneVio.SyneVio.LmitDaysForUse + 1));
+            var lines = new List<string>();
+            for (int i = 0; i < 101; i++) lines.Add((1300 + i) + ",銘柄" + i);
+            App.get<TextBox>(f, "tbConfirm").Lines = lines.ToArray();
+            App.click(f, "btnStart");
+            Assert.Equal("監視開始", App.get<Button>(f, "btnStart").Text);
+            Assert.Contains("マイリスト上限が100件", App.get<TextBox>(f.FrmAlert, "tbMsg").Text);
+            f.Close();
         }
 
         [Fact]
