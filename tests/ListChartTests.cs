@@ -220,6 +220,7 @@ namespace CheckStock.Tests
             PictureBox pbHist = f.pbHist, pbGraph = App.get<PictureBox>(f, "pbGraph");
             Assert.True(0 < colored(pbHist, black), "candles");
             Assert.True(0 < colored(pbGraph, c => c.R == 255 && c.G == 0 && c.B == 0), "highlighted intraday line");
+            Assert.True(0 < colored(pbGraph, c => c.R == 135 && c.G == 206 && c.B == 235), "the other intraday lines");
 
             // The wheel and Z step down the list, A steps back; the row after the next gets its
             // history fetched ahead (the stand-in has none, so an empty one).
@@ -274,6 +275,16 @@ namespace CheckStock.Tests
             x.Value = 60;
             App.call(x, "OnScroll", EventArgs.Empty);
             Assert.Equal(1f, App.get<float>(f, "ScaleX"));
+
+            // Rows are capped (at 700), with a notice; index 0 hides the list.
+            App.set(f, "MaxLocateStocks", 2);
+            f.setDataToGraph();
+            Assert.Equal(2, rows(f).Count);
+            Assert.Contains("3件中、トップ2件のみ表示", App.get<Button>(f, "btnOnlyTop700").Text);
+            Assert.True(App.get<Button>(f, "btnOnlyTop700").Visible);
+            f.lbData.SelectedIndex = 0;
+            Assert.Empty(rows(f));
+            Assert.True(App.get<Button>(f, "btnListMsg").Visible);
             f.Close();
         }
 
