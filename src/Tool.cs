@@ -141,14 +141,14 @@ namespace CheckStock
                 rate += (h[i].end - h[i].start) / width;
             }
         }
-        // 窓開け(前日終値→始値、%)の合計。mode 0は上窓だけ、1は下窓だけ(負の値)
+        // 窓開け(前日終値→始値の比)の合計。mode 0は上窓だけ、1は下窓だけ(負の値)。呼び出し側が100倍して%で出す
         public static void geGuGdForDefinedDays(List<StockHist> h, int start, int days, int mode, out double rate)
         {
             rate = 0;
             for (int i = start; h != null && i < start + days && i < h.Count; i++)
             {
                 if (h[i].yestLast <= 0) continue;
-                double gap = (h[i].start - h[i].yestLast) * 100.0 / h[i].yestLast;
+                double gap = (h[i].start - h[i].yestLast) / (double)h[i].yestLast;
                 if ((mode == 0 && 0 < gap) || (mode == 1 && gap < 0)) rate += gap;
             }
         }

@@ -165,9 +165,9 @@ namespace CheckStock.Tests
             Tool.getVolatilityHist(h, 0, out rate);
             Assert.Equal((15 + 10 + 13 + 30) / 4.0, rate, 6);
             Tool.geGuGdForDefinedDays(h, 0, 2, 0, out rate);
-            Assert.Equal(2, rate, 6);
+            Assert.Equal(0.02, rate, 6);
             Tool.geGuGdForDefinedDays(h, 0, 3, 1, out rate);
-            Assert.Equal(-8, rate, 6);
+            Assert.Equal(-0.08, rate, 6);
         }
 
         [Fact]
