@@ -21,7 +21,7 @@ namespace CheckStock.Tests
                 new[] { si.per, si.pbr, si.yieldRate, si.trustRate, si.marketCap, si.kairi25, si.kairi75, si.kairi200 });
             Assert.Equal(new[] { 3450, 3410, 3400, 3460, 3390, 21000000, 45678, 100, 6500000, 1220000 },
                 new[] { si.curPrice, si.lastPrice, si.startPrice, si.highPrice, si.lowPrice, si.performStocks, si.performTimes, si.sUnit, si.creditBuy, si.creditSell });
-            Assert.Equal("<div id=\"kessan_happyoubi\">決算発表予定日&nbsp;2024/05/08</div>", si.closingDateHtml);
+            Assert.Equal("<span>5/8発表</span><div id=\"kessan_happyoubi\">決算発表予定日&nbsp;2024/05/08</div>", si.closingDateHtml);
             Assert.Equal(new[] { 21000000, 6500000 }, new[] { Assert.Single(si.dayInfoHist).performStocks, si.dayInfoHist[0].creditBuy });
 
             StockItem none = new StockItem();
