@@ -3042,6 +3042,7 @@ namespace CheckStock
             ckbxUseKabutanTech.TabIndex = 80;
             ckbxUseKabutanTech.Text = "株探サイト（【朝刊】ニュース銘柄、本日のサプライズ決算）、FISCO、東証日々公表銘柄、増し担保規制解除への道のデータを利用する。";
             ckbxUseKabutanTech.UseVisualStyleBackColor = true;
+            ckbxUseKabutanTech.CheckedChanged += ckbxUseSite_CheckedChanged;
             // 
             // llSite
             // 
