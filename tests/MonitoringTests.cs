@@ -548,7 +548,8 @@ namespace CheckStock.Tests
         {
             Form1 f = startWith(c => c.doUseMatsui = true);
             App.click(f, "btnStart");
-            Assert.Contains(App.Messages, m => m.Contains("設定タブにて、松井証券のＭｙコードが入っていません。"));
+            // Only the program's first such refusal comes in a message box; all go to the status list.
+            Assert.Contains("設定タブにて、松井証券のＭｙコードが入っていません。", status(f));
             App.get<CheckBox>(f, "ckbxUseMatsui").Checked = false;
             App.get<ComboBox>(f, "cbbxEmergePsMagRate").SelectedIndex = 1;
             App.click(f, "btnStart");
