@@ -39,7 +39,7 @@ namespace CheckStock
                 }
                 if (flag2)
                 {
-                    // The time-line number is taken from the past count of the "0000" entry, or -1
+                    // The time-line number is the last index of the "0000" entry's past, or -1
                     // when that entry is missing or has no history, so every sample in one round
                     // shares the same slot.
                     int num2 = -1;
