@@ -54,6 +54,23 @@ namespace CheckStock.Tests
             receive("", ref last, 1);
         }
 
+        /// <summary>
+        /// Waits until postfix has delivered what earlier tests sent, so that no mail arrives
+        /// while a test counts the newest messages.
+        /// </summary>
+        static void settle()
+        {
+            for (int i = 0; i < 100; i++)
+            {
+                var psi = new System.Diagnostics.ProcessStartInfo("/usr/sbin/postqueue", "-p") { UseShellExecute = false, RedirectStandardOutput = true };
+                using (var p = System.Diagnostics.Process.Start(psi))
+                {
+                    if (p.StandardOutput.ReadToEnd().Contains("Mail queue is empty")) return;
+                }
+                Thread.Sleep(100);
+            }
+        }
+
         static string utf8B(string text)
         {
             return "=?UTF-8?B?" + Convert.ToBase64String(Encoding.UTF8.GetBytes(text)) + "?=";
@@ -159,6 +176,7 @@ namespace CheckStock.Tests
         [Fact]
         public void receiveReturnsNewPrefixedSubjectsNewestFirst()
         {
+            settle();
             string prefix = newPrefix();
             drop(utf8B("other " + prefix));
             drop(utf8B(prefix + "AL／1301／極洋／／買／3000"));
