@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -27,6 +28,17 @@ namespace CheckStock.Tests
             return dir;
         }
 
+        /// <summary>
+        /// A working folder used before: its settings file is there, so the start takes no
+        /// first-use path (that one starts monitoring at once).
+        /// </summary>
+        public static void usedFolder(Config cfg = null)
+        {
+            workFolder();
+            Directory.CreateDirectory("data");
+            Config.WriteFile("data/CheckStock.xml", cfg ?? new Config());
+        }
+
         public static Form1 start(params string[] args)
         {
             Site.Start();
@@ -47,7 +59,7 @@ namespace CheckStock.Tests
 
         static void closeBoxes()
         {
-            foreach (Form box in new List<Form>(Application.OpenForms.Cast()))
+            foreach (Form box in Application.OpenForms.Cast<Form>().ToList())
             {
                 if (box.GetType().Name != "MessageBoxForm") continue;
                 Messages.Add((string)box.GetType().GetField("msgbox_text", All).GetValue(box));
@@ -56,9 +68,30 @@ namespace CheckStock.Tests
             }
         }
 
-        static IEnumerable<Form> Cast(this FormCollection forms)
+        /// <summary>The status list's lines.</summary>
+        public static string status(Form1 f)
         {
-            foreach (Form f in forms) yield return f;
+            return string.Join("\n", get<ListBox>(f, "lbStatus").Items.Cast<object>());
+        }
+
+        /// <summary>The text FormAlert shows.</summary>
+        public static string alertText(Form1 f)
+        {
+            return get<TextBox>(f.FrmAlert, "tbMsg").Text;
+        }
+
+        /// <summary>
+        /// Puts stubs/ on PATH, so pages opened in Internet Explorer go to the IExplore stand-in,
+        /// which lists them in ie.log of the working folder.
+        /// </summary>
+        public static string ieLog()
+        {
+            string stubs = Path.Combine(Site.Root, "stubs");
+            string path = Environment.GetEnvironmentVariable("PATH");
+            if (!path.StartsWith(stubs + ":")) Environment.SetEnvironmentVariable("PATH", stubs + ":" + path);
+            string log = Path.GetFullPath("ie.log");
+            Environment.SetEnvironmentVariable("IEXPLORE_LOG", log);
+            return log;
         }
 
         /// <summary>Runs the message loop for a while, so timers and posted work happen.</summary>

@@ -20,23 +20,10 @@ namespace CheckStock.Tests
         // A returning user (settings saved before), so no first-use monitoring runs meanwhile.
         static Form1 startUsed()
         {
-            App.workFolder();
-            Directory.CreateDirectory("data");
-            Config.WriteFile("data/CheckStock.xml", new Config());
+            App.usedFolder();
             Form1 f = App.start("/share");
             App.get<TabControl>(f, "tabControl1").SelectedIndex = 1;
             return f;
-        }
-
-        // Pages opened through the IExplore stand-in are logged to ie.log in the working folder.
-        static string ieLog()
-        {
-            string stubs = Path.Combine(Site.Root, "stubs");
-            string path = Environment.GetEnvironmentVariable("PATH");
-            if (!path.StartsWith(stubs + ":")) Environment.SetEnvironmentVariable("PATH", stubs + ":" + path);
-            string log = Path.GetFullPath("ie.log");
-            Environment.SetEnvironmentVariable("IEXPLORE_LOG", log);
-            return log;
         }
 
         static string[] opened(string log, int count)
@@ -50,13 +37,6 @@ namespace CheckStock.Tests
         static string page(string file)
         {
             return "file://" + Directory.GetCurrentDirectory() + "/report/" + file;
-        }
-
-        static string status(Form1 f)
-        {
-            string s = "";
-            foreach (object o in App.get<ListBox>(f, "lbStatus").Items) s += o + "\n";
-            return s;
         }
 
         static TextBox extracted(Form1 f)
@@ -145,7 +125,7 @@ namespace CheckStock.Tests
             ComboBox source = App.get<ComboBox>(f, "cbbxMyUrl");
             source.SelectedIndex = 16;
             Assert.StartsWith("コード,銘柄名,区分\r\n2158,", File.ReadAllText("data/d_margin_list.txt", Encoding.GetEncoding("Shift_JIS")));
-            Assert.Contains("d_margin_list.txtへダウンロードしました。", status(f));
+            Assert.Contains("d_margin_list.txtへダウンロードしました。", App.status(f));
             App.call(f, "readMatsuiOneday", ExtractMode.ExtractForMyList, day, false);
             Assert.Equal("2158,ＦＲＯＮＴＥＯ,新規\r\n3697,ＳＨＩＦＴ,継続\r\n", extracted(f).Text);
 
@@ -179,7 +159,7 @@ namespace CheckStock.Tests
             App.click(f, "btnAddToList");
             Assert.Equal("好決算 決算", toyota.myMemo);
             Assert.Equal(0, shift.webExtractListOrder);
-            Assert.Contains("既存銘柄の更新をしました：7203,トヨタ自動車,好決算", status(f));
+            Assert.Contains("既存銘柄の更新をしました：7203,トヨタ自動車,好決算", App.status(f));
 
             TextBox myList = App.get<TextBox>(f, "tbConfirm");
             myList.Text = "3697,ＳＨＩＦＴ\r\n";
@@ -196,7 +176,7 @@ namespace CheckStock.Tests
         public void webReportDescribesEachExtractedStockAndOpensInTheBrowser()
         {
             Form1 f = startUsed();
-            string log = ieLog();
+            string log = App.ieLog();
             extracted(f).Text = "7203,トヨタ自動車,決算\r\n3697,ＳＨＩＦＴ,継続\r\n";
             App.set(f, "LastReadSelection", "株探ニュース★本日の【サプライズ決算】");   // as extraction leaves it
             App.click(f, "btnReport");
@@ -207,7 +187,7 @@ namespace CheckStock.Tests
             Assert.Contains("--【開示情報】--\r\n24/05/08&nbsp;13:25", report);
             Assert.DoesNotContain("<a name=a1>", report);
             Assert.EndsWith("\r\n7203,トヨタ自動車,決算\r\n3697,ＳＨＩＦＴ,継続\r\n\r\n</PRE>\r\n", report);
-            Assert.Contains("3697,ＳＨＩＦＴ・・・約定回数が50で80回未満のため、レポート作成しませんでした。", status(f));
+            Assert.Contains("3697,ＳＨＩＦＴ・・・約定回数が50で80回未満のため、レポート作成しませんでした。", App.status(f));
 
             App.get<CheckBox>(f, "ckbxSimple").Checked = true;
             App.get<ComboBox>(f, "cbbxMinPerformTimesForReport").Text = "0";
@@ -227,7 +207,7 @@ namespace CheckStock.Tests
         public void webReportIsNamedAfterTheLastSourceAndKeepsNarrowedRowsOnly()
         {
             Form1 f = startUsed();
-            string log = ieLog();
+            string log = App.ieLog();
             App.click(f, "btnReport");
             Assert.Contains(App.Messages, m => m.Contains("抽出リストが空欄です。"));
 
@@ -235,7 +215,7 @@ namespace CheckStock.Tests
             App.set(f, "LastReadSelection", "スイングトレードの達人、サイン");
             App.click(f, "btnReport");
             Assert.Contains("7203, トヨタ自動車, 【2】買い", File.ReadAllText("report/rep_swing.html"));
-            Assert.Contains("3697,ＳＨＩＦＴ絞込みで重複検出されていないため、作成しませんでした。", status(f));
+            Assert.Contains("3697,ＳＨＩＦＴ絞込みで重複検出されていないため、作成しませんでした。", App.status(f));
 
             extracted(f).Text = "7203,トヨタ自動車\r\n";
             App.set(f, "LastReadSelection", "株探ニュース★業種トレンド");
@@ -264,12 +244,12 @@ namespace CheckStock.Tests
             App.click(f, "btnReportWin");
             Assert.Equal("ＳＨＩＦＴ", f.FrmSummary.sName);
             App.click(f, "btnReportWin");
-            Assert.EndsWith("注意：リスト最下位の銘柄です。\n", status(f));
+            Assert.EndsWith("注意：リスト最下位の銘柄です。", App.status(f));
             Assert.Equal("3697", f.FrmSummary.sCode);
             App.click(f, "btnReportWinUp");
             Assert.Equal("7203", f.FrmSummary.sCode);
             App.click(f, "btnReportWinUp");
-            Assert.EndsWith("注意：リスト最上位の銘柄です。\n", status(f));
+            Assert.EndsWith("注意：リスト最上位の銘柄です。", App.status(f));
             f.Close();
             App.pump();
         }
@@ -356,7 +336,7 @@ namespace CheckStock.Tests
         public void backTestReportsTheSignalResultsAndSavesThemOnExit()
         {
             Form1 f = startUsed();
-            string log = ieLog();
+            string log = App.ieLog();
             extracted(f).Text = "7203,トヨタ自動車\r\n";
             App.click(f, "btnAddToList");
             ((StockItemUc)App.get<Hashtable>(f, "ItemUcHt")["7203"]).sHist = risingHistory();
@@ -379,7 +359,7 @@ namespace CheckStock.Tests
         public void commandMenuOpensEachLatestReportOrSaysThereIsNone()
         {
             Form1 f = startUsed();
-            string log = ieLog();
+            string log = App.ieLog();
             ComboBox cmd = App.get<ComboBox>(f, "cbbxCommand");
             string[] files = { "rep_newreg", "rep_emerging", "rep_emerging1", "rep_emerging2", "rep_emerging3", "rep_emerging4", "rep_emerging5", "rep_technique", "rep_reach", "rep_backtest" };
             cmd.SelectedIndex = 9;

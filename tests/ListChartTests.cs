@@ -21,9 +21,7 @@ namespace CheckStock.Tests
         // Matsui one-day-short list, as lines "code,name,type,shares,float%,specific%,..." and "code,name".
         static Form1 start(Config cfg, string stockRatio, string oneDayShort)
         {
-            App.workFolder();
-            Directory.CreateDirectory("data");
-            Config.WriteFile("data/CheckStock.xml", cfg ?? new Config());
+            App.usedFolder(cfg);
             var sjis = System.Text.Encoding.GetEncoding("Shift_JIS");
             if (stockRatio != null) File.WriteAllText("data/stockratio.csv", stockRatio, sjis);
             if (oneDayShort != null) File.WriteAllText("data/d_margin_list.csv", oneDayShort, sjis);

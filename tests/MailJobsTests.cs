@@ -32,10 +32,8 @@ namespace CheckStock.Tests
         /// </summary>
         static Form1 startUsed(Config cfg)
         {
-            App.workFolder();
-            Directory.CreateDirectory("data");
             cfg.doAutoStart = false;
-            Config.WriteFile("data/CheckStock.xml", cfg);
+            App.usedFolder(cfg);
             return App.start("/share");
         }
 
@@ -64,11 +62,6 @@ namespace CheckStock.Tests
             while (!(c is TabPage)) c = c.Parent;
             App.get<TabControl>(f, "tabControl1").SelectedTab = (TabPage)c;
             App.pump(100);
-        }
-
-        static string status(Form1 f)
-        {
-            return string.Join("\n", App.get<ListBox>(f, "lbStatus").Items.Cast<object>());
         }
 
         /// <summary>
@@ -237,7 +230,7 @@ namespace CheckStock.Tests
             f.setDataToGraph(true);
             Assert.Null(App.get<Hashtable>(f, "ItemHtExtracted")["6232"]);
             Assert.Equal(seen, App.get<Config>(f, "Cfg").LastMessageId);
-            Assert.Contains("エラー：メールを受信できませんでした：", status(f));
+            Assert.Contains("エラー：メールを受信できませんでした：", App.status(f));
             f.Close();
             App.pump();
         }
@@ -264,7 +257,7 @@ namespace CheckStock.Tests
                 + "XL／6232／ＡＣＳＬ／／買／1400：銘柄コードが見つかりません。コマンド処理が失敗しました。\r\n"
                 + "ML／6232／ＡＣＳＬ／決算前／買／千円：指値が解釈できません。コマンド処理が失敗しました。\r\n"
                 + "／6232／ＡＣＳＬ／決算前／／：コマンド処理は成功しました。\r\n</pre>", mailsFrom(from).Single()[1]);
-            Assert.Contains("エラー：XL／6232／ＡＣＳＬ／／買／1400：銘柄コードが見つかりません。", status(f));
+            Assert.Contains("エラー：XL／6232／ＡＣＳＬ／／買／1400：銘柄コードが見つかりません。", App.status(f));
 
             // Read commands are not read again, and without new ones no mail goes out; the same
             // memo again is not doubled, and a sell mark with no price keeps the sell.

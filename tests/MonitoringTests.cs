@@ -24,14 +24,12 @@ namespace CheckStock.Tests
         /// <summary>Starts Form1 as Main does on a saved configuration, so it is not the first use.</summary>
         static Form1 startWith(Action<Config> setup)
         {
-            App.workFolder();
-            Directory.CreateDirectory("data");
             Config cfg = new Config();
             cfg.lastUsed = Day;
             cfg.doUseOsoru = false;
             cfg.doUseKabutanTech = false;
             setup(cfg);
-            Config.WriteFile("data/CheckStock.xml", cfg);
+            App.usedFolder(cfg);
             return App.start("/share");
         }
 
@@ -46,16 +44,6 @@ namespace CheckStock.Tests
         static Hashtable table(Form1 f, string name)
         {
             return App.get<Hashtable>(f, name);
-        }
-
-        static string status(Form1 f)
-        {
-            return string.Join("\n", App.get<ListBox>(f, "lbStatus").Items.Cast<object>());
-        }
-
-        static string alertText(Form1 f)
-        {
-            return App.get<TextBox>(App.get<FormAlert>(f, "FrmAlert"), "tbMsg").Text;
         }
 
         /// <summary>
@@ -122,17 +110,6 @@ namespace CheckStock.Tests
             r.price = price;
             r.timeLineNo = timeLineNo;
             si.past.Add(r);
-        }
-
-        /// <summary>Pages opened in Internet Explorer go to the IExplore stand-in, which lists them in a log.</summary>
-        static string ieLog()
-        {
-            string stubs = Path.Combine(Site.Root, "stubs");
-            if (!Environment.GetEnvironmentVariable("PATH").StartsWith(stubs + ":"))
-                Environment.SetEnvironmentVariable("PATH", stubs + ":" + Environment.GetEnvironmentVariable("PATH"));
-            string log = Path.GetFullPath("ie.log");
-            Environment.SetEnvironmentVariable("IEXPLORE_LOG", log);
-            return log;
         }
 
         static string waitFor(string file)
@@ -223,8 +200,8 @@ namespace CheckStock.Tests
             Form1 f = startWith(c => c.doUseKabutanTech = true);
             App.click(f, "btnStart");
 
-            Assert.Contains("*B Traders's Web ストップ高安銘柄 = 1件", alertText(f));
-            Assert.Contains("10日ST高、買残390千、出来高61千、637％", status(f));
+            Assert.Contains("*B Traders's Web ストップ高安銘柄 = 1件", App.alertText(f));
+            Assert.Contains("10日ST高、買残390千、出来高61千、637％", App.status(f));
             Assert.NotNull(table(f, "ItemHt")["1321"]);
             Assert.Equal("監視停止", App.get<Button>(f, "btnStart").Text);
             Assert.False(App.get<TextBox>(f, "tbConfirm").Enabled);
@@ -257,7 +234,7 @@ namespace CheckStock.Tests
             Assert.Null(items["2934"]);
             Assert.Null(items["6578"]);
             Assert.Null(items["9318"]);
-            string s = status(f);
+            string s = App.status(f);
             Assert.Contains("株価100円以下なので登録しません：80円,2934", s);
             Assert.Contains("時価総額1000億以上なので登録しません：5000億,6578", s);
             Assert.Contains("予算額の1.2倍の120万以上なので登録しません：150万円,9318", s);
@@ -288,8 +265,8 @@ namespace CheckStock.Tests
             tick(f);
             waitForWorkers(f);
             // Two workers without a licence key.
-            Assert.Contains("件の銘柄について、リアルタイム情報の更新をしました。(ThreadId=2", status(f));
-            Assert.DoesNotContain("(ThreadId=3", status(f));
+            Assert.Contains("件の銘柄について、リアルタイム情報の更新をしました。(ThreadId=2", App.status(f));
+            Assert.DoesNotContain("(ThreadId=3", App.status(f));
             StockRate sample = (StockRate)mine.past[0];
             Assert.Equal(1100, sample.price);
             Assert.Equal(Day, sample.dt);
@@ -323,7 +300,7 @@ namespace CheckStock.Tests
             Assert.Contains("3841,ワイ社", report);
             Assert.Contains("前回より<b><font size=\"+1\">3%</font></b>△上", report);
             Assert.Contains("今がほぼ高値", report);
-            Assert.Contains("急騰急落銘柄が検出されました", alertText(f));
+            Assert.Contains("急騰急落銘柄が検出されました", App.alertText(f));
             Assert.Contains("【新規登録：", File.ReadAllText("report/rep_newreg.html"));
             List<string> mails = mailsAfter(last, 3);
             Assert.Contains(mails, m => m.StartsWith("★★速報配信＠"));
@@ -333,7 +310,7 @@ namespace CheckStock.Tests
             // Panel 1 reports a stock once a day.
             App.set(f, "RequestFastAction", true);
             tick(f);
-            Assert.Contains("条件1が今日二度目以上検出されました。3841", status(f));
+            Assert.Contains("条件1が今日二度目以上検出されました。3841", App.status(f));
             Assert.False(File.Exists("report/rep_emerging.html"));
             f.Close();
         }
@@ -364,7 +341,7 @@ namespace CheckStock.Tests
             Assert.Contains(App.Messages, m => m.Contains("日中足チャートがありませんので、検出できませんでした。"));
 
             StockItem si = twoChecks(f);
-            string log = ieLog();
+            string log = App.ieLog();
             App.click(f, "btnEmergeTest");
             Assert.Contains("/report/rep_emerging.html", waitFor(log));
             Assert.Contains("3841,ワイ社", File.ReadAllText("report/rep_emerging.html"));
@@ -389,12 +366,12 @@ namespace CheckStock.Tests
             cycleAt(f, 598);
             tick(f);
             Assert.Equal("600", App.get<ComboBox>(f, "cbbxDuration").Text);
-            Assert.Contains("**恐るべき注目銘柄 textream 1時間以内 更新時間直近順 １～２５位 = 1件", status(f));
+            Assert.Contains("**恐るべき注目銘柄 textream 1時間以内 更新時間直近順 １～２５位 = 1件", App.status(f));
             StockItem si = (StockItem)table(f, "ItemHt")["3841"];
             Assert.Equal(1, si.rankTs);
             cycleAt(f, 598);
             tick(f);
-            Assert.Contains("恐るべき注目銘柄が、前回と同じ内容でした。", status(f));
+            Assert.Contains("恐るべき注目銘柄が、前回と同じ内容でした。", App.status(f));
 
             si._signaled = true;
             cycleAt(f, 5);
@@ -437,7 +414,7 @@ namespace CheckStock.Tests
             App.call(f, "updateWithComment", Day, "3841", "", "10日KJ仕手株");
             StockItem si = (StockItem)table(f, "ItemHt")["3841"];
             si.targetPrice = 1150;
-            string log = ieLog();
+            string log = App.ieLog();
             string last = lastMail();
 
             // Stopped, the button runs a start (J4) with the request. After the close the cycle then
@@ -470,7 +447,7 @@ namespace CheckStock.Tests
             List<string> mails = mailsAfter(last, 2);
             Assert.Contains(mails, m => m.StartsWith("☆シグナル定期配信＠"));
             Assert.Contains(mails, m => m.StartsWith("★指値到達度の定期配信＠"));
-            Assert.Contains("監視停止中のシグナル検出指示でしたので、監視タイマーを停止しました。", status(f));
+            Assert.Contains("監視停止中のシグナル検出指示でしたので、監視タイマーを停止しました。", App.status(f));
             Assert.Equal("監視開始", App.get<Button>(f, "btnStart").Text);
             f.Close();
         }
@@ -494,18 +471,18 @@ namespace CheckStock.Tests
             App.get<NumericUpDown>(f, "nudMaxMarketCap").Value = 1000;
             App.get<NumericUpDown>(f, "nudMinPrice").Value = 100;
             App.click(f, "btnDelNow");
-            Assert.Contains("削除する監視リストを、左側のプルダウンで選択してください。", status(f));
+            Assert.Contains("削除する監視リストを、左側のプルダウンで選択してください。", App.status(f));
 
             ComboBox list = App.get<ComboBox>(f, "cbbxDelNow");
             list.SelectedIndex = 2;
             answers(DialogResult.Yes, DialogResult.No);
             App.click(f, "btnDelNow");
-            Assert.Contains("時価総額1000億以上なので削除しました：5000億,6578", status(f));
+            Assert.Contains("時価総額1000億以上なので削除しました：5000億,6578", App.status(f));
             Assert.Null(items["6578"]);
             Assert.NotNull(items["3841"]);
             Assert.NotNull(items["2934"]);
             App.call(f, "updateWithComment", Day, "6578", "", "b");
-            Assert.Contains("一度削除された銘柄のため、新規登録は行いません：6578", status(f));
+            Assert.Contains("一度削除された銘柄のため、新規登録は行いません：6578", App.status(f));
 
             // The second box's "Yes" keeps the list; "No" deletes.
             list.SelectedIndex = 1;
@@ -519,7 +496,7 @@ namespace CheckStock.Tests
             Assert.DoesNotContain("6578", myList.Text);
 
             tabs.SelectedIndex = 0;
-            Assert.Contains("銘柄条件を変更した場合、再度シグナル検出をしてください。", status(f));
+            Assert.Contains("銘柄条件を変更した場合、再度シグナル検出をしてください。", App.status(f));
             f.Close();
         }
 
@@ -549,7 +526,7 @@ namespace CheckStock.Tests
             Form1 f = startWith(c => c.doUseMatsui = true);
             App.click(f, "btnStart");
             // Only the program's first such refusal comes in a message box; all go to the status list.
-            Assert.Contains("設定タブにて、松井証券のＭｙコードが入っていません。", status(f));
+            Assert.Contains("設定タブにて、松井証券のＭｙコードが入っていません。", App.status(f));
             App.get<CheckBox>(f, "ckbxUseMatsui").Checked = false;
             App.get<ComboBox>(f, "cbbxEmergePsMagRate").SelectedIndex = 1;
             App.click(f, "btnStart");
@@ -577,22 +554,22 @@ namespace CheckStock.Tests
             App.get<ListBox>(f, "lbStatus").Items.Clear();
             cycleAt(f, 300);
             tick(f);
-            Assert.Contains("Traders's Web ストップ高安銘柄一覧", status(f));
-            Assert.Contains("シグナル検出を予約しました。", status(f));
+            Assert.Contains("Traders's Web ストップ高安銘柄一覧", App.status(f));
+            Assert.Contains("シグナル検出を予約しました。", App.status(f));
             Assert.Equal(2, App.get<int>(f, "DoRequestTechique"));
             App.get<ListBox>(f, "lbStatus").Items.Clear();
             tick(f);
-            Assert.DoesNotContain("Traders's Web", status(f));
+            Assert.DoesNotContain("Traders's Web", App.status(f));
 
             // Steps that need the prices wait for the workers.
             App.get<ThreadParam>(f, "ThreadParam1").isWorking = true;
             cycleAt(f, 599);
             tick(f);
-            Assert.Contains("バックグラウンドでの株価更新が終えていないので、今回の更新を見合わせました①", status(f));
+            Assert.Contains("バックグラウンドでの株価更新が終えていないので、今回の更新を見合わせました①", App.status(f));
             cycleAt(f, 5);
             tick(f);
             Assert.Equal(20, App.get<int>(f, "SecLeft"));
-            Assert.Contains("指値到達度、シグナル処理を１５秒先送りしました。", status(f));
+            Assert.Contains("指値到達度、シグナル処理を１５秒先送りしました。", App.status(f));
             App.get<ThreadParam>(f, "ThreadParam1").isWorking = false;
 
             // The daily reset (5:00) logs the Matsui code out and drops the day's margin files.

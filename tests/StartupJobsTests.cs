@@ -43,14 +43,6 @@ namespace CheckStock.Tests
             SyneVio.ConfigApp.WriteFile(TrialFile, c);
         }
 
-        // A working folder that has been used before, so the start does not run the first build.
-        static void usedFolder()
-        {
-            App.workFolder();
-            Directory.CreateDirectory("data");
-            Config.WriteFile("data/CheckStock.xml", new Config());
-        }
-
         static StockItem item(string code, bool check, int target = 0, string memo = "")
         {
             StockItem si = new StockItem();
@@ -67,11 +59,6 @@ namespace CheckStock.Tests
         static List<string> status(Form1 f)
         {
             return App.get<ListBox>(f, "lbStatus").Items.Cast<object>().Select(o => o.ToString()).ToList();
-        }
-
-        static string alertText(Form1 f)
-        {
-            return App.get<TextBox>(f.FrmAlert, "tbMsg").Text;
         }
 
         static int count(string text)
@@ -193,7 +180,7 @@ namespace CheckStock.Tests
 
             // Still over the count: 監視開始 is refused.
             App.click(f, "btnStart");
-            Assert.Contains("チェックもしくは指値指定の銘柄を減らして", alertText(f));
+            Assert.Contains("チェックもしくは指値指定の銘柄を減らして", App.alertText(f));
             Assert.Equal("監視開始", App.get<Button>(f, "btnStart").Text);
 
             // One stock unchecked in its row goes; then the My list is over the count.
@@ -203,7 +190,7 @@ namespace CheckStock.Tests
             App.click(f, "btnStart");
             Assert.Equal(100, itemHt.Count);
             Assert.Null(itemHt["1050"]);
-            Assert.Contains("マイリスト上限が100件", alertText(f));
+            Assert.Contains("マイリスト上限が100件", App.alertText(f));
             Assert.Equal("監視開始", App.get<Button>(f, "btnStart").Text);
             f.Close();
             App.pump();
@@ -214,7 +201,7 @@ namespace CheckStock.Tests
         {
             // The vendor's server answers this user with the stop mark (tests/pages/info.example).
             trialFile(DateTime.Now, "j7stop");
-            usedFolder();
+            App.usedFolder();
             Form1 f = App.start("/share");
             Assert.True(App.get<bool>(f, "IsAtfServerStopMsg"));
             App.click(f, "btnStart");
@@ -268,7 +255,7 @@ namespace CheckStock.Tests
         public void closeSavesListsBacktestAndSettingsAndTheNextStartReadsThem()
         {
             trialFile(DateTime.Now);
-            usedFolder();
+            App.usedFolder();
             Form1 f = App.start("/share");
             App.get<Hashtable>(f, "ItemHt")["6758"] = item("6758", false);
             App.get<Hashtable>(f, "ItemHtExtracted")["7203"] = item("7203", true, 3000);
@@ -300,7 +287,7 @@ namespace CheckStock.Tests
         public void collectionSourcesAndMatsuiMyCodeTypedDroppedOrShared()
         {
             trialFile(DateTime.Now);
-            usedFolder();
+            App.usedFolder();
             string myCodeFile = Form1.MyCodeData.dbFname;
             bool hadDir = Directory.Exists(Path.GetDirectoryName(myCodeFile));
             byte[] savedMyCode = File.Exists(myCodeFile) ? File.ReadAllBytes(myCodeFile) : null;
@@ -314,8 +301,8 @@ namespace CheckStock.Tests
                 // Only the checked sources are collected.
                 App.get<CheckBox>(f, "ckbxUseKabutan").Checked = true;
                 Assert.True((bool)App.call(f, "registrationFromSiteAndMyList"));
-                Assert.Contains("株探 株価にインパクトがある開示情報", alertText(f));
-                Assert.DoesNotContain("Traders's Web", alertText(f));
+                Assert.Contains("株探 株価にインパクトがある開示情報", App.alertText(f));
+                Assert.DoesNotContain("Traders's Web", App.alertText(f));
                 // An auto stock not collected again for nudAutoDeleteDays market days is deleted.
                 Hashtable itemHt = App.get<Hashtable>(f, "ItemHt");
                 itemHt["6501"] = item("6501", false);
@@ -413,7 +400,7 @@ namespace CheckStock.Tests
         public void selectionChoicesWaitPanelPositionAndDeletingFromTheLists()
         {
             trialFile(DateTime.Now);
-            usedFolder();
+            App.usedFolder();
             Form1 f = App.start("/share");
             Hashtable itemHt = App.get<Hashtable>(f, "ItemHt");
             Hashtable mine = App.get<Hashtable>(f, "ItemHtExtracted");
@@ -490,7 +477,7 @@ namespace CheckStock.Tests
         public void informationButtonsAndStatusColours()
         {
             trialFile(DateTime.Now);
-            usedFolder();
+            App.usedFolder();
             Form1 f = App.start("/share");
             ListBox lbData = App.get<ListBox>(f, "lbData");
             lbData.SelectedIndex = 0;
@@ -543,12 +530,8 @@ namespace CheckStock.Tests
         public void helpLinksOpenTheirPagesInIExplore()
         {
             trialFile(DateTime.Now);
-            usedFolder();
-            string stubs = Path.Combine(Site.Root, "stubs");
-            if (!Environment.GetEnvironmentVariable("PATH").Contains(stubs))
-                Environment.SetEnvironmentVariable("PATH", stubs + ":" + Environment.GetEnvironmentVariable("PATH"));
-            string log = Path.GetFullPath("iexplore.log");
-            Environment.SetEnvironmentVariable("IEXPLORE_LOG", log);
+            App.usedFolder();
+            string log = App.ieLog();
             Form1 f = App.start("/share");
             string help = "http://docs.example/atf/help/";
             var links = new Dictionary<string, string> {
