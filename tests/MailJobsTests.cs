@@ -64,18 +64,9 @@ namespace CheckStock.Tests
             App.pump(100);
         }
 
-        /// <summary>
-        /// Puts a message with this subject straight into the mailbox. The logins before and after
-        /// make dovecot number what came before it, then it, so it is the newest message.
-        /// </summary>
         static void drop(string subject)
         {
-            string last = "";
-            Tool.receiveMailCommand("127.0.0.1", 110, false, "mailtest", "mailtest-pw", 1, "", ref last, null);
-            string name = DateTime.Now.Ticks + "." + Guid.NewGuid().ToString("N") + ".test";
-            File.WriteAllText(Maildir + "/tmp/" + name, "From: test@localhost\nTo: mailtest@localhost\nSubject: =?UTF-8?B?" + Convert.ToBase64String(Encoding.UTF8.GetBytes(subject)) + "?=\n\nbody\n");
-            File.Move(Maildir + "/tmp/" + name, Maildir + "/new/" + name);
-            Tool.receiveMailCommand("127.0.0.1", 110, false, "mailtest", "mailtest-pw", 1, "", ref last, null);
+            MailTests.drop(MailTests.utf8B(subject));
         }
 
         /// <summary>

@@ -42,15 +42,17 @@ namespace CheckStock.Tests
         }
 
         /// <summary>
-        /// Puts a message with this raw Subject value straight into the mailbox. The login that
-        /// follows makes dovecot number it, so messages keep the order they are dropped in.
+        /// Puts a message with this raw Subject value straight into the mailbox. The logins before
+        /// and after make dovecot number what came before it, then it, so it is the newest message
+        /// and messages keep the order they are dropped in.
         /// </summary>
-        static void drop(string subject)
+        internal static void drop(string subject)
         {
+            string last = "";
+            receive("", ref last, 1);
             string name = DateTime.Now.Ticks + "." + Guid.NewGuid().ToString("N") + ".test";
             File.WriteAllText(Maildir + "/tmp/" + name, "From: test@localhost\nTo: " + Address + "\nSubject: " + subject + "\n\nbody\n");
             File.Move(Maildir + "/tmp/" + name, Maildir + "/new/" + name);
-            string last = "";
             receive("", ref last, 1);
         }
 
@@ -71,7 +73,7 @@ namespace CheckStock.Tests
             }
         }
 
-        static string utf8B(string text)
+        internal static string utf8B(string text)
         {
             return "=?UTF-8?B?" + Convert.ToBase64String(Encoding.UTF8.GetBytes(text)) + "?=";
         }
