@@ -806,7 +806,7 @@ namespace CheckStock
             else if (MaxLocateStocks < ItemHt.Count)
             {
 
-                printStatus(PrintMode.Attn, "自動収集リストが" + ItemHtExtracted.Count + "件で、" + MaxLocateStocks + "件を超えていますので非表示にしました。");
+                printStatus(PrintMode.Attn, "自動収集リストが" + ItemHt.Count + "件で、" + MaxLocateStocks + "件を超えていますので非表示にしました。");
                 lbData.SelectedIndex = 0;
             }
             else

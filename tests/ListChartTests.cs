@@ -233,16 +233,18 @@ namespace CheckStock.Tests
             App.call(pbGraph, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 0, 0, 120));
             Assert.Equal("7203", App.get<string>(f, "HighLightCode"));
 
-            // A left click sets the target price at the cross-hair (30 px above the base line,
-            // 3 % at 10 px a percent), a right click clears it.
+            // A left click sets the target price at the cross-hair, a right click clears it. The
+            // base line is at half the height: 30 px above it, or 30.5 when the height is odd, at
+            // 10 px a percent of 2000 (2円 a px), gives 2060 or 2061.
             Point p = new Point(100, pbHist.Height / 2 - 30);
+            int price = (int)(2000 + (pbHist.Height / 2.0 - p.Y) * 2 + 0.5);
             Cursor.Position = pbHist.PointToScreen(p);
             App.call(pbHist, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0));
             App.pump();
             App.call(pbHist, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0));
-            Assert.Equal(2060, toyota.targetPrice);
-            Assert.Equal("40円 1.9％ 高", l[0].lblDiff.Text);
-            Assert.Contains(lastStatus(f, 2), s => s.Contains("指値入力が行われました") && s.EndsWith("2060円"));
+            Assert.Equal(price, toyota.targetPrice);
+            Assert.Equal(2100 - price + "円 1.9％ 高", l[0].lblDiff.Text);
+            Assert.Contains(lastStatus(f, 2), s => s.Contains("指値入力が行われました") && s.EndsWith(price + "円"));
             App.call(pbHist, "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, p.X, p.Y, 0));
             Assert.Equal(0, toyota.targetPrice);
 

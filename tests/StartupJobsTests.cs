@@ -246,7 +246,7 @@ namespace CheckStock.Tests
             Assert.True((bool)App.call(f, "removeStocksByLicense", ht));
             Assert.Equal(101, ht.Count);
             Assert.True(App.get<bool>(f, "IsApplicationExit"));
-            App.pump();
+            for (int i = 0; i < 100 && f.Visible; i++) App.pump(100);
             Assert.False(f.Visible);
             Assert.False(File.Exists("data/data.bin"));
         }
@@ -266,6 +266,8 @@ namespace CheckStock.Tests
             App.get<NumericUpDown>(f, "nudAutoDeleteDays").Value = 9;
             f.setDataToGraph();
             ((StockItemUc)App.get<Hashtable>(f, "ItemUcHt")["6758"]).sLink.tbMemo.Text = "押し目待ち";
+            // 702 more on the auto list: 703, over the 700 the next start shows.
+            for (int i = 1001; i <= 1702; i++) App.get<Hashtable>(f, "ItemHt")[i.ToString()] = item(i.ToString(), false);
             f.Close();
             App.pump();
             foreach (string file in new[] { "data/CheckStock.xml", "data/data.bin", "data/data_extract.bin", "data/backtest.bin" })
@@ -279,6 +281,8 @@ namespace CheckStock.Tests
             Assert.Equal(3000, ((StockItem)App.get<Hashtable>(f, "ItemHtExtracted")["7203"]).targetPrice);
             Assert.Equal(12, ((BackTest)App.get<Hashtable>(f, "BackTestHt")["GC"]).nTotal);
             Assert.Equal(9, App.get<NumericUpDown>(f, "nudAutoDeleteDays").Value);
+            Assert.Contains(status(f), s => s.Contains("自動収集リストが703件で、700件を超えていますので非表示にしました。"));
+            Assert.Equal(0, f.lbData.SelectedIndex);
             f.Close();
             App.pump();
         }
