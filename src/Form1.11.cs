@@ -344,9 +344,9 @@ namespace CheckStock
             msgH3 = myoneMonthPcnt + "&nbsp;" + mykairi75 + "&nbsp;" + mykairi200;
 
             // Rating 3 needs every strict limit met, both deviations known and outside their
-            // ranges, and the budget met. This PER test does not require a positive PER, unlike
-            // the display above.
-            if (sItem.per <= iPerMax)
+            // ranges, and the budget met. This PER test requires a positive PER, as the display
+            // above does.
+            if (0 < sItem.per && sItem.per <= iPerMax)
             {
                 if (sItem.pbr <= dPbrMax)
                 {
@@ -381,7 +381,7 @@ namespace CheckStock
 
             // Rating 2 relaxes the six ratio and size limits by the yellow factor, but it still
             // applies the deviation and budget rules unchanged.
-            if (sItem.per <= iPerMax * iKeyYellowTimes)
+            if (0 < sItem.per && sItem.per <= iPerMax * iKeyYellowTimes)
             {
                 if (sItem.pbr <= dPbrMax * iKeyYellowTimes)
                 {
