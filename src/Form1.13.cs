@@ -216,9 +216,9 @@ namespace CheckStock {
 						}
 
 						StockHist tmpHist = null;
-						// This assumes the comparison history has at least as many days as
-						// uc.sHist.
-						if ( uc2 != null && uc2.sHist != null ) {
+						// Days beyond the comparison history are drawn without the offset
+						// against it.
+						if ( uc2 != null && uc2.sHist != null && day < uc2.sHist.Count ) {
 							tmpHist = uc2.sHist[ day ];
 						}
 

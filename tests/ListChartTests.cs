@@ -260,6 +260,9 @@ namespace CheckStock.Tests
             normalized.Checked = true;
             App.pump();
             Assert.True(0 < colored(pbHist, c => c.R == 0 && c.G == 0 && c.B == 139), "normalised candles");
+            // A comparison stock with a shorter history leaves Toyota's older days uncorrected.
+            ((StockItemUc)f.ItemUcHtExtracted["9984"]).sHist = hist(10, 1000, 5);
+            Assert.True(0 < colored(pbHist, c => c.R == 0 && c.G == 0 && c.B == 139), "normalised against a shorter history");
             App.click(f, "btnClrStandard");
             Assert.Equal("", App.get<string>(f, "StandardCode"));
             Assert.False(normalized.Checked);
