@@ -548,7 +548,7 @@ namespace CheckStock
                     {
                         int flag3 = 0;
                         string str3 = "";
-                        if (num9 == 4)
+                        if (sItem.trustSellDate4 != "")
                         {
                             sItem.trustSellHist = str2 + "(" + Tool.getDayStrFromDateStr(sItem.trustSellDate4) + "⇒" + Tool.getDayStrFromDateStr(sItem.trustSellDate) + ")：";
                             str3 = this.gakuhibuString(sItem.rentalPrice4);
