@@ -128,9 +128,10 @@ namespace CheckStock
                 Tool.parseText(ref htmlText, "<td>", "</td>", ref priceStr);
                 string reg_str = "<.*?>";
                 priceStr = System.Text.RegularExpressions.Regex.Replace(priceStr, reg_str, string.Empty);
-                // If any of these three cells is not numeric, the parse throws and ends the
-                // method, unlike the guarded price parse above.
-                double price1 = double.Parse(priceStr.Replace(",", "").Replace(".", ""));
+                // If any of these three cells is not numeric, or the first value is zero, the
+                // row is skipped below.
+                double price1;
+                bool parsed = double.TryParse(priceStr.Replace(",", "").Replace(".", ""), out price1);
 
                 Tool.skipText(ref htmlText, "</td>", "");
                 Tool.skipText(ref htmlText, "</td>", "");
@@ -139,15 +140,19 @@ namespace CheckStock
                 Tool.parseText(ref htmlText, "<td>", "</td>", ref priceStr);
                 reg_str = "<.*?>";
                 priceStr = System.Text.RegularExpressions.Regex.Replace(priceStr, reg_str, string.Empty);
-                double price2 = double.Parse(priceStr.Replace(",", ""));
+                double price2;
+                parsed &= double.TryParse(priceStr.Replace(",", ""), out price2);
 
                 priceStr = "";
                 Tool.parseText(ref htmlText, "<td>", "</td>", ref priceStr);
                 reg_str = "<.*?>";
                 priceStr = System.Text.RegularExpressions.Regex.Replace(priceStr, reg_str, string.Empty);
-                double price3 = double.Parse(priceStr.Replace(",", ""));
+                double price3;
+                parsed &= double.TryParse(priceStr.Replace(",", ""), out price3);
 
                 Tool.skipText(ref htmlText, "</tr>", "");
+                if (!parsed || price1 == 0)
+                    continue;
                 // Both ratios are percentages of the first value. For example 957, 132 and 34 give
                 // 13% and +3%; the first value's "." is removed before parsing, so a decimal
                 // reading there is scaled up.

@@ -239,6 +239,11 @@ namespace CheckStock.Tests
             Assert.Contains("時価総額1000億以上なので登録しません：5000億,6578", s);
             Assert.Contains("予算額の1.2倍の120万以上なので登録しません：150万円,9318", s);
 
+            // 株探's margin ranking: a row whose ratios are not numbers is passed over, the next one is read.
+            Assert.Equal(2, App.call(f, "readKabutanTrushSell", day, Tool.httpGet("http://kabutan.jp/warning/?mode=7_1", System.Text.Encoding.UTF8)));
+            Assert.StartsWith("10日売残13%(+3%) 14日KJ", ok.myMemo);
+            Assert.Null(items["2934"]);
+
             // With a Matsui My code the price is Matsui's.
             App.get<TextBox>(f, "tbMatsuiMyCode").Text = "TESTCODE";
             App.set(f, "TbMatsuiMyCode", "TESTCODE");
