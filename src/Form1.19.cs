@@ -211,9 +211,10 @@ namespace CheckStock
                     this.SellTokuHt844.Clear();
                     foreach (StockToku si in SellTokuHt.Values)
                     {
-                        // The snapshot holds the same objects as SellTokuHt, so later changes to
-                        // an entry's price also show in the snapshot.
-                        this.SellTokuHt844.Add(si.sCode, si);
+                        StockToku snap = new StockToku();
+                        snap.sCode = si.sCode;
+                        snap.tokuPrice = si.tokuPrice;
+                        this.SellTokuHt844.Add(si.sCode, snap);
                     }
                 }
                 else      // 8：44分が過ぎていたら、書き換えない。

@@ -667,7 +667,10 @@ namespace CheckStock
                     TokuHt844.Clear();
                     foreach (StockToku item in TokuHt.Values)
                     {
-                        TokuHt844.Add(item.sCode, item);
+                        StockToku snap = new StockToku();
+                        snap.sCode = item.sCode;
+                        snap.tokuPrice = item.tokuPrice;
+                        TokuHt844.Add(item.sCode, snap);
                     }
                 }
                 else
