@@ -259,7 +259,10 @@ namespace CheckStock {
                 string finalPercent = findFinalPercent(stk.sCode, basicTime.ToShortDateString());
                 // The first ",," in the row is filled with the final percent. If the lookup finds
                 // nothing, the row is left unchanged.
-                s = s.Replace(",,", "," + finalPercent + ",");
+                int firstEmpty = s.IndexOf(",,");
+                if (firstEmpty >= 0) {
+                    s = s.Substring(0, firstEmpty) + "," + finalPercent + "," + s.Substring(firstEmpty + 2);
+                }
 
                 // The history starts a week after the row date, so the following days' prices can
                 // be used for the next-day columns.
@@ -498,7 +501,7 @@ namespace CheckStock {
         }
         /// <summary>
         /// Adds a remark to an existing row only if that row does not already contain it. A stock
-        /// that is new, or whose remark is already there, is appended as a separate row.
+        /// that is new is appended as a separate row.
         /// </summary>
         private void addToTbExtracted(string sCode, string sName, string remark) {
             string[] spRow = tbExtracted.Text.Split(new char[]{'\n'});
@@ -515,11 +518,13 @@ namespace CheckStock {
                 }
                 if (spCell[0] == sCode) {
                     string prev = spCell[2];
-                    // When the remark is already present, the existing row is not written and bAdd
-                    // stays false. The row is then added again at the end with the remark alone.
+                    // When the remark is already present, the existing row is kept as it is.
                     if (0 > prev.IndexOf(remark)) {
                         bAdd = true;
                         sOut += sCode + "," + sName + "," + prev + " " + remark + "\r\n";
+                    } else {
+                        bAdd = true;
+                        sOut += spRow[i] + "\r\n";
                     }
                 } else {
                     sOut += spRow[i] + "\r\n";

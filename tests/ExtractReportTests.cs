@@ -91,6 +91,11 @@ namespace CheckStock.Tests
             App.call(f, "narrowList");
             Assert.Equal("6758,ソニーＧ," + today + "年初来高値\r\n4063,信越化," + today + "年初来高値\r\n", extracted(f).Text);
             Assert.Contains(App.Messages, m => m.Contains("重複がなく絞込みができませんでしたので、検索結果を追加しました。"));
+
+            // An article read twice adds its remarks once and keeps the remarks from the other source.
+            App.call(f, "kabutanNewsParse", article, false);
+            App.call(f, "kabutanNewsParse", article, false);
+            Assert.Equal("6758,ソニーＧ," + today + "年初来高値 10日 大引け今期最高益を上方修正\r\n4063,信越化," + today + "年初来高値\r\n2305,スタジオアリス,10日 大引け増配を発表\r\n", extracted(f).Text);
             f.Close();
             App.pump();
         }
