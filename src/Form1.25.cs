@@ -293,10 +293,11 @@ namespace CheckStock
                             string noCross = sItem.myMemo;
                             string noDay = "";
                             // Reads the consecutive-day count written between "今日日一目3役好転" and the
-                            // next "日". Double.Parse throws if that text is missing or not
-                            // numeric.
+                            // next "日". If that text is missing or not numeric, no signal is
+                            // given.
                             Tool.parseText(ref noCross, today + "日一目3役好転", "日", ref noDay);
-                            int days = (int)Double.Parse(noDay);
+                            double parsedDays;
+                            int days = Double.TryParse(noDay, out parsedDays) ? (int)parsedDays : Int32.MaxValue;
                             if (days <= (int)nudIchimokuUpCount.Value)
                             {
                                 kabutanCheck = 3;
@@ -894,9 +895,9 @@ namespace CheckStock
                         // 履歴に入っているデータを最後から5つ取り出して表示させる
                         string pastPrice = "";
                         string pastTime = "";
-                        // break leaves the whole stock loop, so stocks after one with no price
-                        // history get no urgent check.
-                        if (sc.si.past == null) break;
+                        // A stock with no price history skips the price list and links; the
+                        // remaining stocks are still checked.
+                        if (sc.si.past == null) continue;
 
                         // Takes the last five recorded prices, or all of them when fewer exist.
                         for (int jj = Math.Max(sc.si.past.Count - 5, 0); jj < sc.si.past.Count; jj++)
