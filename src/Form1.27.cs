@@ -129,9 +129,10 @@ namespace CheckStock
 					{
 						if(sw != null)
 							sw.Close();
+						return;
 					}
-					// MyCode is updated even if the write threw, so a later save of the same code
-					// is skipped.
+					// MyCode is updated only after a successful write, so a later save of the same
+					// code is skipped.
 					MyCode = myCode;
 				}
 				finally
