@@ -110,7 +110,7 @@ namespace CheckStock {
                 }
 
                 // 出来高判断のため、25日高値を取って来ておく。
-                if (0 < cbbxEmergePsMagRate.SelectedIndex && sUc.high25Price <= 0) {
+                if (0 < cbbxEmergePsMagRate.SelectedIndex && sUc != null && sUc.high25Price <= 0) {
                     if (sUc.sHist == null) {
                         sUc.sHist = Tool.yahooHistory(sItem, DateTime.Now, MarketStatus, 3);
                         printStatus(PrintMode.Nml, "出来高比較のためYahoo株価推移を取得しています。" + sItem.sCode + "," + sItem.sName);
@@ -681,7 +681,7 @@ namespace CheckStock {
                 }
 
                 // 出来高判断のため、25日高値を取って来ておく。
-                if (0 < cbbxEmergePsMagRate.SelectedIndex && sCom.siuc.high25Price <= 0) {
+                if (0 < cbbxEmergePsMagRate.SelectedIndex && sCom.siuc != null && sCom.siuc.high25Price <= 0) {
                     if (sCom.siuc.sHist == null) {
                         sCom.siuc.sHist = Tool.yahooHistory(sItem, DateTime.Now, MarketStatus, 3);
                         printStatus(PrintMode.Nml, "出来高比較のためYahoo株価推移を取得しています。" + sItem.sCode + "," + sItem.sName);

@@ -706,7 +706,7 @@ namespace CheckStock
 				check = true;
 				return;
 			}
-			if (siuc.ave25PerformStocks <= 0)
+			if (siuc == null || siuc.ave25PerformStocks <= 0)
 			{
 				check = true;
 				priceMsg += "⑥履歴不足";
