@@ -76,7 +76,7 @@ namespace CheckStock {
                                 // "yyyyMMdd": "20170803" becomes 2017/08/03.
                                 ifisData.closingDay = DateTime.Parse(dateStr.Substring(0, 4) + "/" + dateStr.Substring(4, 2) + "/" + dateStr.Substring(6, 2));
                             } else {
-                                ifisData.closingDay = DateTime.Parse(s決算発表時刻);
+                                ifisData.closingDay = DateTime.Parse(dateStr.Substring(0, 4) + "/" + dateStr.Substring(4, 2) + "/" + dateStr.Substring(6, 2) + " " + s決算発表時刻);
                             }
                             // The checks run from 3 down to 0 and stop at the first hit; when no
                             // icon name matches, a reused entry keeps its earlier mark and a new
