@@ -781,6 +781,10 @@ namespace CheckStock
                 MessageBox.Show(ex.Message + ":設定ファイルの書き込みが出来ません。", null, MessageBoxButtons.OK, MessageBoxIcon.Stop);
                 if (sw != null) sw.Close();
                 System.IO.File.Delete(xmlPath);
+                if (System.IO.File.Exists(backupPath))
+                {
+                    System.IO.File.Move(backupPath, xmlPath);
+                }
                 ret = false;
             }
 

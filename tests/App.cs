@@ -57,7 +57,7 @@ namespace CheckStock.Tests
             return f;
         }
 
-        static void closeBoxes()
+        internal static void closeBoxes()
         {
             foreach (Form box in Application.OpenForms.Cast<Form>().ToList())
             {

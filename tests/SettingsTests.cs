@@ -37,7 +37,21 @@ namespace CheckStock.Tests
             back = Config.ReadFile(path);
             Assert.Equal("me@localhost", back.mailTo);
             Assert.False(File.Exists(path + ".bak"));
+
+            // A write that fails (the serializer refuses a type it does not know) is reported and
+            // puts the file from before back.
+            var closer = new Timer();
+            closer.Interval = 100;
+            closer.Tick += (s, e) => App.closeBoxes();
+            closer.Start();
+            App.Messages.Clear();
+            Assert.False(Config.WriteFile(path, new UnknownConfig()));
+            closer.Dispose();
+            Assert.Contains(App.Messages, m => m.Contains("設定ファイルの書き込みが出来ません。"));
+            Assert.Equal("me@localhost", Config.ReadFile(path).mailTo);
         }
+
+        public class UnknownConfig : Config { }
 
         [Fact]
         public void configAbsentOrBrokenGivesDefaults()
