@@ -63,7 +63,7 @@ namespace CheckStock.Tests
             return h;
         }
 
-        // J12: a source is chosen, its page extracted, and a second source narrows the list.
+        // A source is chosen, its page extracted, and a second source narrows the list.
         [Fact]
         public void extractingFromASourceAddsItsStocksAndNarrowingKeepsOnlyTheRepeatedOnes()
         {
@@ -100,7 +100,7 @@ namespace CheckStock.Tests
             App.pump();
         }
 
-        // J12: every other source's parser on its page, in the order of cbbxMyUrl.
+        // Every other source's parser on its page, in the order of cbbxMyUrl.
         [Fact]
         public void eachSourceIsReadFromItsOwnPage()
         {
@@ -142,7 +142,7 @@ namespace CheckStock.Tests
             App.pump();
         }
 
-        // J13: names are added from the local table or the Nikkei search, then the stocks go to
+        // Names are added from the local table or the Nikkei search, then the stocks go to
         // the auto list and the My list.
         [Fact]
         public void editingTheExtractListAddsNamesAndPutsItsStocksOnTheLists()
@@ -176,7 +176,7 @@ namespace CheckStock.Tests
             App.pump();
         }
 
-        // J14: the report of the extracted stocks, normal and simple, opened in IE.
+        // The report of the extracted stocks, normal and simple, opened in IE.
         [Fact]
         public void webReportDescribesEachExtractedStockAndOpensInTheBrowser()
         {
@@ -206,7 +206,7 @@ namespace CheckStock.Tests
             App.pump();
         }
 
-        // J14: the file is named after the source last extracted; narrowed swing and tansaku
+        // The file is named after the source last extracted; narrowed swing and tansaku
         // lists report only the repeated rows; the Matsui screenings head it with their conditions.
         [Fact]
         public void webReportIsNamedAfterTheLastSourceAndKeepsNarrowedRowsOnly()
@@ -236,7 +236,7 @@ namespace CheckStock.Tests
             App.pump();
         }
 
-        // J15: ▼ and ▲ step through the code lines of the extract list in the report window.
+        // ▼ and ▲ step through the code lines of the extract list in the report window.
         [Fact]
         public void stepButtonsShowEachListedStockInTurn()
         {
@@ -259,7 +259,7 @@ namespace CheckStock.Tests
             App.pump();
         }
 
-        // J16: a name click in the list opens the report window beside the main window; the
+        // A name click in the list opens the report window beside the main window; the
         // settings tab changes the site tabs and is saved with the settings.
         [Fact]
         public void nameClickOpensTheReportWindowWhoseSiteSettingsAreSaved()
@@ -300,7 +300,7 @@ namespace CheckStock.Tests
             Assert.Equal(new[] { "地図", "http://m.example/%MKT%/%CODE%" }, new[] { saved.fmTitle2, saved.fmUrl2 });
         }
 
-        // J17: with a viewer set and "Altの意味を逆転" on, the stock opens in that program.
+        // With a viewer set and "Altの意味を逆転" on, the stock opens in that program.
         [Fact]
         public void externalViewerShowsTheStockWhenItsMeaningIsReversed()
         {
@@ -336,7 +336,7 @@ namespace CheckStock.Tests
             App.pump();
         }
 
-        // J10: the back test runs the signals over every history day and reports their results.
+        // The back test runs the signals over every history day and reports their results.
         [Fact]
         public void backTestReportsTheSignalResultsAndSavesThemOnExit()
         {
@@ -359,7 +359,7 @@ namespace CheckStock.Tests
             Assert.Equal(25, ((BackTest)saved["スイング高"]).nTotal);
         }
 
-        // J9: each command opens its latest report, or says there is none.
+        // Each command opens its latest report, or says there is none.
         [Fact]
         public void commandMenuOpensEachLatestReportOrSaysThereIsNone()
         {

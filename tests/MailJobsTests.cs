@@ -11,8 +11,8 @@ using Xunit;
 namespace CheckStock.Tests
 {
     /// <summary>
-    /// The mail jobs through Form1: the mail settings dialog with test send and receive (J27),
-    /// commands received by mail (J28) and the automatic buy and sell commands (J29), against
+    /// The mail jobs through Form1: the mail settings dialog with test send and receive,
+    /// commands received by mail and the automatic buy and sell commands, against
     /// the local postfix and dovecot-pop3d (README "Mail servers"). The mailbox is shared, so
     /// each test sends from its own address and reads only what came after its start.
     /// </summary>

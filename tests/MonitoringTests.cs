@@ -390,7 +390,7 @@ namespace CheckStock.Tests
         public void disclosuresAndNewsOfTheMinuteGoToTheNewsPageOnceWithTheDisclosureMail()
         {
             Form1 f = startWith(c => { mailTo(c); c.tekijiMail = true; });
-            // In trading hours the minute's step leaves out the special-quote checks (J25).
+            // In trading hours the minute's step leaves out the special-quote checks.
             marketOpen(f);
             string last = lastMail();
             using (new TodaySite("www.release.tdnet.info/inbs/I_list_001_20240510.html", "www.release.tdnet.info/inbs/I_list_001_" + DateTime.Now.ToString("yyyyMMdd") + ".html"))
@@ -422,7 +422,7 @@ namespace CheckStock.Tests
             string log = App.ieLog();
             string last = lastMail();
 
-            // Stopped, the button runs a start (J4) with the request. After the close the cycle then
+            // Stopped, the button runs a start with the request. After the close the cycle then
             // takes the prices once, and the request moves the countdown on to the signal step.
             App.click(f, "btnDetectSignal");
             Assert.Equal("監視停止", App.get<Button>(f, "btnStart").Text);
