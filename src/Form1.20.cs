@@ -832,10 +832,10 @@ namespace CheckStock
                         isKouba = (0 <= ts7.TotalSeconds && 0 <= ts8.TotalSeconds);
                         if (isZenba == true || isKouba == true)
                         {
-                            string str88 = "";
+                            string news = "";
                             if (HtNews[sc.si.sCode] != null)
                             {
-                                str88 = (string)HtNews[sc.si.sCode];
+                                news = (string)HtNews[sc.si.sCode];
                             }
 
                             // 先頭行のみヘッダー出力
@@ -851,7 +851,7 @@ namespace CheckStock
                             // ログ出力OK
                             //--------------------
                             // 結合
-                            bigTextCsv = bigTextCsv + "," + str88;
+                            bigTextCsv = bigTextCsv + "," + news;
                             // Appends in Shift_JIS to a relative path, so the report folder must
                             // already exist under the working directory.
                             System.IO.StreamWriter installSw = new System.IO.StreamWriter("report/sellstockhist.csv", true, Encoding.GetEncoding("Shift_JIS"));
