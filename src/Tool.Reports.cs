@@ -53,7 +53,7 @@ namespace CheckStock
             string fragment = "";
             if (parseText(ref text, "<div id=\"kessan_happyoubi\">", "</div>", ref fragment))
             {
-                // 決算日順(tsClosingDate)は先頭のタグの「M/D発表」を、メモの決算日(Form1.13)は「日&nbsp;日付</div>」を読む
+                // 決算日順(tsClosingDate)は先頭のタグの「M/D発表」を、メモの決算日(Form1.Charts.cs)は「日&nbsp;日付</div>」を読む
                 Match d = Regex.Match(fragment, "20[0-9][0-9]/([0-9]+)/([0-9]+)");
                 si.closingDateHtml = (d.Success ? "<span>" + int.Parse(d.Groups[1].Value) + "/" + int.Parse(d.Groups[2].Value) + "発表</span>" : "")
                     + "<div id=\"kessan_happyoubi\">" + fragment + "</div>";
