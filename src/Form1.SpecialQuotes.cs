@@ -702,7 +702,7 @@ namespace CheckStock
                     if(htmlText != null)
                     {
                         // HTMLテキストを解析して配列やハッシュテーブルに貯める
-                        string latestKehaiItem = (string)Cfg.latestTokuItem;
+                        string latestKehaiItem = Cfg.latestTokuItem;
                         bool reachPrev = false;
                         int nItems = kehaiParse(htmlText, ref latestKehaiItem, ref reachPrev, ref TokuHt, true);
                         // The stop marker is saved only from the page at p = 0. Runs that start at
