@@ -518,12 +518,11 @@ namespace CheckStock {
                 }
                 if (spCell[0] == sCode) {
                     string prev = spCell[2];
+                    bAdd = true;
                     // When the remark is already present, the existing row is kept as it is.
                     if (0 > prev.IndexOf(remark)) {
-                        bAdd = true;
                         sOut += sCode + "," + sName + "," + prev + " " + remark + "\r\n";
                     } else {
-                        bAdd = true;
                         sOut += spRow[i] + "\r\n";
                     }
                 } else {
