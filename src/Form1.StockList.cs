@@ -463,12 +463,13 @@ namespace CheckStock
                         {
                             basePrice = uc.sHist[idx].yestLast;
                         }
-                        // No guard against a zero basePrice here, unlike the branch above, which
-                        // skips the division when basePrice is 0.
-                        sc2.rate = 100.0 * (uc.sHist[idx].end - basePrice) / basePrice;
-                        if (descend)
+                        if (basePrice != 0)
                         {
-                            sc2.rate = -sc2.rate;
+                            sc2.rate = 100.0 * (uc.sHist[idx].end - basePrice) / basePrice;
+                            if (descend)
+                            {
+                                sc2.rate = -sc2.rate;
+                            }
                         }
                     }
                 }

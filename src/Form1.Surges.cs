@@ -124,6 +124,7 @@ namespace CheckStock {
                         , ref sUc.ave25PerformStocks
                         , ref histCnt, ref histMax, ref histMin, ref sUc.ave25price, ref histWk, ref sUc.yestPerformStocks
                         , ref histCnt, ref histWk, ref histWk, ref histWk);
+                    sUc.nSample = histDays;
                     // histMax stays double.MinValue if the history gives no rows, and then the
                     // cast to int sets this value.
                     sUc.high25Price = (int)histMax;
@@ -695,6 +696,7 @@ namespace CheckStock {
                         , ref sCom.siuc.ave25PerformStocks
                         , ref histCnt, ref histMax, ref histMin, ref sCom.siuc.ave25price, ref histWk, ref sCom.siuc.yestPerformStocks
                         , ref histCnt, ref histWk, ref histWk, ref histWk);
+                    sCom.siuc.nSample = histDays;
                     sCom.siuc.high25Price = (int)histMax;
                 }
 
@@ -745,9 +747,7 @@ namespace CheckStock {
             int lblCounter = 1;
             string sIndexTime = DateTime.Now.ToString("yyyyMMddHHmm");
             foreach (StockCompare2 sCom in ItemSortLs) {
-                // sCom.rate is the combined key here, so this cast shows the key, not minutes
-                // alone.
-                printStatus("時間：" + (int)sCom.rate + "前,初登録日時=" + sCom.si.firstOnList + ",最終登録日時=" + sCom.si.lastOnList + "," + sCom.si.sCode + "," + sCom.si.sName);
+                printStatus("時間：" + (int)(baseTime - sCom.si.firstOnList).TotalMinutes + "前,初登録日時=" + sCom.si.firstOnList + ",最終登録日時=" + sCom.si.lastOnList + "," + sCom.si.sCode + "," + sCom.si.sName);
 
                 trueCounter += 1;
                 StockItem sItem = sCom.si;

@@ -258,9 +258,7 @@ namespace CheckStock
                     {
                         bNargeCfInfo = "≦" + nUp + "％、";
                     }
-                    // Both bounds are strict, so a movement exactly equal to either limit is
-                    // rejected.
-                    if (nDown < pcntDiff && pcntDiff < nUp && bNargeCf)
+                    if (nDown <= pcntDiff && pcntDiff <= nUp && bNargeCf)
                     {
                         if (nsh && bNargeCf)
                         {

@@ -89,6 +89,8 @@ namespace CheckStock
                     si._signaled = false;
 
                     si._nState1 = 0;
+                    si._nEmergeSig = 0;
+                    si._nContinue = 0;
                     si.curPrice = 0;
                     si.lastPrice = 0;
 
@@ -110,11 +112,8 @@ namespace CheckStock
 
                     StockItemUc oUc = (StockItemUc)ItemUcHtExtracted[si.sCode];
                     if (oUc != null) oUc.sHist = null;
-
-                    // This runs inside the loop, so the search keys are rebuilt once per my-list
-                    // item.
-                    createSearchKeyItems();
                 }
+                createSearchKeyItems();
 
                 // 急騰急落レポートは消して良い。シグナル到達度とかで収集したファイルは消さない。
                 File.Delete("report/rep_emerging.html");

@@ -556,7 +556,7 @@ namespace CheckStock
 				double percent3 = 0d;
 				getPeakPercentWhenFromTopOrUpYest(cbbxEmergePeak, ref percent3);
 				double diffP3 = 100 * (curPriceOverride - sItem.lastPrice) / (double)sItem.lastPrice;
-				if (percent3 <= diffP3)
+				if (percent3 + offset <= diffP3)
 				{
 					frm1.printStatus(PrintMode.LogOnly, "true --- check2 = true");
 					string anker = sItem.lastPrice + "⇒" + curPriceOverride;
