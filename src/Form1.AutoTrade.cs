@@ -217,8 +217,7 @@ namespace CheckStock {
 			// 期限チェック
 			TimeSpan limitDiff = DateTime.Now - limitDate;
 			// An expired deadline does not return early. It falls through so the item is disarmed
-			// and the mail is still sent. In mail mode the expiry note is overwritten by the reach
-			// message.
+			// and the mail is still sent with the expiry note.
 			if (0 < limitDiff.TotalDays) {
 				enabled = false;
 				msg += "期限越え中止。";
@@ -240,10 +239,10 @@ namespace CheckStock {
 
 			if (abMode == AutoBuyMode.Mail) {
 				// メール送信で終了
-				if (isGyakusashi) {
+				if (enabled && isGyakusashi) {
 					msg = "メール設定値を下回りました(売)。";
 				}
-				if (!isGyakusashi) {
+				if (enabled && !isGyakusashi) {
 					msg = "メール設定値を上回りました(売)。";
 				}
 				// Clearing the check box makes each order fire once. The outcome is appended to
@@ -473,10 +472,10 @@ namespace CheckStock {
 
 			if (abMode == AutoBuyMode.Mail) {
 				// メール送信で終了
-				if (isGyakusashi) {
+				if (enabled && isGyakusashi) {
 					msg = "メール設定値を上回りました(買)。";
 				}
-				if (!isGyakusashi) {
+				if (enabled && !isGyakusashi) {
 					msg = "メール設定値を下回りました(買)。";
 				}
 				siuc.sLink.cbCheck1.Checked = false;

@@ -220,7 +220,7 @@ namespace CheckStock
                                 double priceWidth = Tool.getPriceWidth((int)si.yestPrice);
                                 price -= 0.5 * priceWidth / 10;
                                 abCommand = si.sCode + "," + si.sName + ",13,CB," + (int)price + "/";
-                                abMessage = "寄前99％Ｓ狙い⑬9:12-9:14(" + (int)price + "円)： 非貸 買気50千(AV)、平均115%(SP%)、最後買い気配数135%以上(SP%)、" +
+                                abMessage = "寄前99％Ｓ狙い⑬9:12-9:14(" + (int)price + "円)： 非貸 買気50千(AV)、平均115%(SP%)、最後買い気配数135%以上(KP%)、" +
                                             "売買比率 前半が56%(SF%)以下、後半が68%(SE%)以上：" + kehaiNonBuyReason;
                                 ret = true;
                             }
@@ -233,10 +233,7 @@ namespace CheckStock
                     abMessage = abMessage.Replace("SF", s.sbrAveFirst.ToString("0.#"));
                     abMessage = abMessage.Replace("SE", s.sbrAveEnd.ToString("0.#"));
                     abMessage = abMessage.Replace("SA", s.sbrAve.ToString("0.#"));
-                    // By this point the earlier "SP" replacement has already used up every SP
-                    // marker, so kehaiPercent only reaches the message if some SP text is still
-                    // left over.
-                    abMessage = abMessage.Replace("SP", kehaiPercent.ToString("0.#"));
+                    abMessage = abMessage.Replace("KP", kehaiPercent.ToString("0.#"));
                 }
             }
             if ((dt0906 <= dtNow && dtNow <= dt0921) 
@@ -299,13 +296,13 @@ namespace CheckStock
                             {
                                 abCommand = si.sCode + "," + si.sName + ",14,DS," + (int)price + "/";
                                 abMessage = "高気配比の空売り【⑭弱条件でもS少】("  + (int)price + "円)：9:09～21 " + 
-                                    "値幅55%以上(CP%)、買気7千(SA)、平均(92)(SP%)、後半平均が50(55)%以上(SE%) 最後2回が65(70)%(SL2%) 70(75)%以上(SL1%)、最後買い気配数12(19)%減以下(SP%)：" + kehaiNonBuyReason;
+                                    "値幅55%以上(CP%)、買気7千(SA)、平均(92)(SP%)、後半平均が50(55)%以上(SE%) 最後2回が65(70)%(SL2%) 70(75)%以上(SL1%)、最後買い気配数12(19)%減以下(KP%)：" + kehaiNonBuyReason;
                             }
                             else
                             {
                                 abCommand = si.sCode + "," + si.sName + ",15,DS," + (int)price + "/";
                                 abMessage = "高気配比の空売り【⑮弱条件でもS少】(" + (int)price + "円)：9:09～21 " +
-                                    "値幅55%未満(CP%)、買気7千(SA)、平均(92)(SP%)、後半平均が50(55)%以上(SE%) 最後2回が65(70)%(SL2%) 70(75)%以上(SL1%)、最後買い気配数12(19)%減以下(SP%)：" + kehaiNonBuyReason;
+                                    "値幅55%未満(CP%)、買気7千(SA)、平均(92)(SP%)、後半平均が50(55)%以上(SE%) 最後2回が65(70)%(SL2%) 70(75)%以上(SL1%)、最後買い気配数12(19)%減以下(KP%)：" + kehaiNonBuyReason;
                             }
                             ret = true;
                         }
@@ -323,13 +320,13 @@ namespace CheckStock
                             {
                                 abCommand = si.sCode + "," + si.sName + ",14,DS," + (int)price + "/";
                                 abMessage = "高気配比の空売り⑭(" + (int)price + "円)：9:12～21 " +
-                                    "値幅55%以上(CP%)、買気7千(SA)、平均92%以下(SP%)、後半平均が55%以上(SE%) 最後2回が70%(SL2%) 75%以上(SL1%)、最後買い気配数19%減以下(SP%)：" + kehaiNonBuyReason;
+                                    "値幅55%以上(CP%)、買気7千(SA)、平均92%以下(SP%)、後半平均が55%以上(SE%) 最後2回が70%(SL2%) 75%以上(SL1%)、最後買い気配数19%減以下(KP%)：" + kehaiNonBuyReason;
                             }
                             else
                             {
                                 abCommand = si.sCode + "," + si.sName + ",15,DS," + (int)price + "/";
                                 abMessage = "高気配比の空売り⑮(" + (int)price + "円)：9:12～21 " +
-                                    "値幅55%未満(CP%)、買気7千(SA)、平均92%以下(SP%)、後半平均が55%以上(SE%) 最後2回が70%(SL2%) 75%以上(SL1%)、最後買い気配数19%減以下(SP%)：" + kehaiNonBuyReason;
+                                    "値幅55%未満(CP%)、買気7千(SA)、平均92%以下(SP%)、後半平均が55%以上(SE%) 最後2回が70%(SL2%) 75%以上(SL1%)、最後買い気配数19%減以下(KP%)：" + kehaiNonBuyReason;
                             }
                             ret = true;
                         }
@@ -339,9 +336,7 @@ namespace CheckStock
                         abMessage = abMessage.Replace("SE", s.sbrAveEnd.ToString("0.#"));
                         abMessage = abMessage.Replace("SL2", s.sbrLast2.ToString("0.#"));
                         abMessage = abMessage.Replace("SL1", s.sbrLast1.ToString("0.#"));
-                        // As in the buy branch, the first "SP" replacement takes all SP markers,
-                        // so kehaiPercent only appears where some SP text is still left over.
-                        abMessage = abMessage.Replace("SP", kehaiPercent.ToString("0.#"));
+                        abMessage = abMessage.Replace("KP", kehaiPercent.ToString("0.#"));
                     }
                 }
             }

@@ -231,6 +231,7 @@ namespace CheckStock
             }
             else
             {
+                String prevSellTokuItem = Cfg.latestSellTokuItem;
                 for (int i = 20 * startPage; i < 20 * (startPage + maxPages); i = i + 20)
                 {
                     String url = "http://qweb8.qhit.net/matsui/" + getRealMatsuiMyCode() +
@@ -239,7 +240,7 @@ namespace CheckStock
                     String htmlText = Tool.httpGet(url, Encoding.GetEncoding("Shift_JIS"));
                     if (htmlText != null)
                     {
-                        String tmp = Cfg.latestSellTokuItem;
+                        String tmp = prevSellTokuItem;
                         bool reachPrev = false;
                         int num = sellKehaiParse(htmlText, ref tmp, ref reachPrev, ref this.SellTokuHt, true);
                         // Only the first page's newest row becomes the saved marker; later pages
@@ -382,9 +383,7 @@ namespace CheckStock
                 ref khStat.sbrHigh, ref khStat.sbrLow,
                 ref khStat.sbrLast2, ref khStat.sbrLast1);
 
-            // The guard tests buyStocks while the division uses sellStocks, so a zero sellStocks
-            // with nonzero buyStocks gives an infinite percentage.
-            if (khaiHist[0].buyStocks != 0)
+            if (khaiHist[0].sellStocks != 0)
             {
                 khStat.stocksAvePercent = 100 * khStat.stocksAve / khaiHist[0].sellStocks;
             }

@@ -273,9 +273,9 @@ namespace CheckStock {
                 string debugMsg = "現値：" + cur + ",売気：" + sell + "/" + sellStocks + "千,買気：" + buy + "/" + buyStocks + "千,直近終値：" + yestPrice +
                                   ",単位数：" + nUnitBuyStocks + ",Ｓ値：" + sPlus;
 
-                // This only logs. Unlike the 25-unit check below, the stock is not skipped here.
                 if (!isYorimae && nUnitBuyStocks < 0) {
                     printStatus(scsCode + "," + scsName + ":買い気配が負でしたので除外します。" + debugMsg);
+                    continue;
                 }
 
                 // This is 90% of the way from the previous close to the limit. A thin buy side is

@@ -44,19 +44,16 @@ namespace CheckStock
                 int mailSize = (sSellText3.Length/1024);
                 printStatus(PrintMode.Nml, "特別売り気配レポート長＝" + mailSize + "Kバイト");
 
-                // Reports of 1000K or more are not mailed, and the files for them are not
-                // rewritten.
+                // Reports of 1000K or more are not mailed, and the old report file is deleted.
                 if( mailSize < 1000 )
                 {
                     // メールの件名に「AB」を入れるかどうか
                     string mailTitleKaiban = "";
-                    // The test is 0 < IndexOf. A marker at position 0 does not add "AB" to the
-                    // subject.
-                    if(0 < sSellTextAB.IndexOf("★値幅到達"))
+                    if(0 <= sSellTextAB.IndexOf("★値幅到達"))
                     {
                         mailTitleKaiban = "AB";
                     }
-                    else if(0 < sSellTextAB.IndexOf("【気配推移】"))
+                    else if(0 <= sSellTextAB.IndexOf("【気配推移】"))
                     {
                         mailTitleKaiban = "AB";
                     }
@@ -103,7 +100,7 @@ namespace CheckStock
                 else
                 {
                     printStatus(PrintMode.Attn, "メール量が" + mailSize + "KBと1000KBより多いため、メール送信を中止します。");
-                    System.IO.File.Delete(@"report/rep_toku.html");
+                    System.IO.File.Delete(@"report/rep_selltoku.html");
                 }
             }
             else
@@ -690,6 +687,7 @@ namespace CheckStock
             {
                 // Each page holds 20 rows. For example, startPage 1 with maxPages 2 reads p = 20
                 // and 40.
+                string prevKehaiItem = Cfg.latestTokuItem;
                 for(int p = 20 * startPage; p < 20 * (startPage + maxPages); p += 20)
                 {
                     string url = "http://qweb8.qhit.net/matsui/" + getRealMatsuiMyCode() + "/qzweb/qsearch.exe?F=template%2Ftp%5Ftokubetsukehai%5F02&KEY1=T&GO_BEFORE=&BEFORE=" + p;
@@ -702,7 +700,7 @@ namespace CheckStock
                     if(htmlText != null)
                     {
                         // HTMLテキストを解析して配列やハッシュテーブルに貯める
-                        string latestKehaiItem = Cfg.latestTokuItem;
+                        string latestKehaiItem = prevKehaiItem;
                         bool reachPrev = false;
                         int nItems = kehaiParse(htmlText, ref latestKehaiItem, ref reachPrev, ref TokuHt, true);
                         // The stop marker is saved only from the page at p = 0. Runs that start at
@@ -710,7 +708,7 @@ namespace CheckStock
                         if(p == 0)
                             Cfg.latestTokuItem = latestKehaiItem;
                         // Paging ends on an empty page or once the previous pass's top row is
-                        // reached.
+                        // reached on any page.
                         if(nItems == 0 || reachPrev)
                             break;
                     }
