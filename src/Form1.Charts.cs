@@ -375,8 +375,7 @@ namespace CheckStock {
 
 			float oldX = -1, oldY = -1;
 			int oldPrice = -1;
-			// A segment is drawn only after a previous point exists with x above 0 and a positive
-			// price. A point taken exactly at the index's first time never starts a line.
+			// A segment is drawn only after a previous point exists with a positive price.
 			for ( int n = 0; n < sItem.past.Count; ++ n ) {
 				TimeSpan sp = ((StockRate)sItem.past[n]).dt - backindex.dt;
 				float thisX = (int)sp.TotalMinutes;
@@ -385,7 +384,7 @@ namespace CheckStock {
 				if ( basePrice != 0)
 					thisY = (sRate.price - basePrice) * 100f / basePrice;
 
-				if ( oldX > 0 && oldPrice > 0 )
+				if ( oldX >= 0 && oldPrice > 0 )
 					g.DrawLine(pen, ScaleX * oldX, ScaleY * oldY, ScaleX * thisX, ScaleY * thisY);
 
 				oldPrice = sRate.price;

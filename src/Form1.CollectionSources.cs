@@ -446,7 +446,7 @@ namespace CheckStock
                 Tool.parseText(ref KabutanHtmlText, "underline\">", "</a>", ref categoryName);
 
                 // 該当項目追加
-                string pickUp_title = day + "SK" + categoryName;
+                string pickUp_title = day + "日SK" + categoryName;
                 // The topic is passed where the other readers pass a name or link.
                 updateWithComment(dt, code, topic, pickUp_title);
 

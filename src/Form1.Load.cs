@@ -320,8 +320,7 @@ namespace CheckStock
                 cbbxOrder.Items.Add("非特定株買売残差率順");
             }
 
-            // This replaces the text set two statements above with the first filter item.
-            cbbxOrder.Text = (string)cbbxFilter.Items[0];
+            cbbxFilter.Text = (string)cbbxFilter.Items[0];
 
             gbEmerging.Visible = true;//VisiBugger
 

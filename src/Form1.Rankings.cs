@@ -824,14 +824,12 @@ namespace CheckStock
             sw.Close();
 
             string targetText = "";
-            // parseText advances htmlText past the section. The comment loop then scans the text
-            // after the end marker, not targetText.
             if (Tool.parseText(ref htmlText, "【2ch】市況1板、株式板の反応", "板別にレスを表示する", ref targetText))
             {
                 while (true)
                 {
                     string comment = "";
-                    if (Tool.parseText(ref htmlText, "class=\"this_comment\">", "</div>", ref comment))
+                    if (Tool.parseText(ref targetText, "class=\"this_comment\">", "</div>", ref comment))
                     {
                         post2ch += comment + "\r\n<hr>\r\n";
                     }

@@ -206,7 +206,7 @@ namespace CheckStock
                     if (sItem.performTimes <= iPerformTimesMin / iKeyRedTimes)
                     {
                         myperformTimes = "約定回数=<span style=\"background-color: #FFA0A0\"><b>" + myperformTimes + "</b></span>回(≧" + iPerformTimesMin.ToString() + ")";
-                        myperformTimes0 = "☆" + "約定回数=" + myperformTimes0 + "回(≧" + iPerformTimesMin.ToString() + ")";
+                        myperformTimes0 = "×" + "約定回数=" + myperformTimes0 + "回(≧" + iPerformTimesMin.ToString() + ")";
                     }
                     else
                     {

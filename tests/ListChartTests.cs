@@ -392,6 +392,10 @@ namespace CheckStock.Tests
 
             ComboBox filter = App.get<ComboBox>(f, "cbbxFilter");
             Assert.Equal(13, filter.Items.Count);
+            // At the start the filter is on its first, empty item and the order on 本日騰順.
+            Assert.Equal(0, filter.SelectedIndex);
+            Assert.Equal("本日騰順", App.get<ComboBox>(f, "cbbxOrder").Text);
+            f.setDataToGraph();
             var kept = new List<string>();
             for (int i = 0; i < filter.Items.Count; i++)
             {

@@ -25,13 +25,13 @@ namespace SyneVio {
 		/// <param name="xmlPath">書き込むファイルのパス</param>
 		/// <param name="cfg">保存する内容を持ったConfigオブジェクト</param>
 		public static bool WriteFile(string xmlPath, ConfigApp cfg) {
-			// The file is hidden after writing. The read-only flag is cleared first, or the
-			// rewrite can fail.
+			// The file is hidden after writing. The read-only and hidden flags are cleared
+			// first, or the rewrite can fail.
 			System.IO.StreamWriter sr=null;
 			try {
 				if (System.IO.File.Exists(xmlPath)) {
 					FileInfo fi=new FileInfo(xmlPath);	// ファイルの読み取り専用を解除する
-					fi.Attributes=(fi.Attributes&~FileAttributes.ReadOnly);
+					fi.Attributes=(fi.Attributes&~(FileAttributes.ReadOnly|FileAttributes.Hidden));
 				}
 				XmlSerializer serializer=new XmlSerializer(typeof(ConfigApp));
 				sr=new System.IO.StreamWriter(xmlPath);

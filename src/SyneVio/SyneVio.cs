@@ -73,9 +73,7 @@ namespace SyneVio {
 				}
 				cnfApp.swVer=swVer;
 				if (agreement!=null) cnfApp._agreement=agreement;
-				// The WriteFile result is ignored. Only exceptions outside it reach the failure
-				// message.
-				ConfigApp.WriteFile(getSettingPath(), cnfApp);
+				if (!ConfigApp.WriteFile(getSettingPath(), cnfApp)) throw new IOException();
 			} catch {
 				MessageBox.Show("設定ファイルの書き込みが出来ませんので終了します。", "エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				ret=false;
