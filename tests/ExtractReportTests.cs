@@ -276,6 +276,16 @@ namespace CheckStock.Tests
             Assert.Contains("【ｼｸﾞ】陽線デイトレ高\r\n  バックテスト未実施\r\n", report);
             Assert.Contains("==============================\r\n<img", report);
             Assert.Contains("--【ニュース】--\r\n24/05/08&nbsp;15:40", report);
+            // The day's GC tag with a 3-day move of exactly 15% or 3%, the bounds set, is a trend signal.
+            StockItem si = (StockItem)App.get<Hashtable>(f, "ItemHt")["7203"];
+            si.myMemo = App.get<Config>(f, "Cfg").lastUsed.Day + "日GC";
+            si.curPrice = 1000;
+            foreach (int move in new[] { 150, 30 })
+            {
+                for (int d = 0; d < 3; d++) { uc.sHist[d].high = 1000 + move; uc.sHist[d].low = 1000; }
+                App.call(uc.sLink, "llName_LinkClicked", uc.sLink.llName, null);
+                Assert.Contains("【ﾄﾚﾝﾄﾞｼｸﾞ】GC(ゴールデンクロス)で3日間値動き" + move / 10 + "％(≧3％、≦15％)", File.ReadAllText("report/linkReport.html"));
+            }
             FormMsg msg = f.FrmSummary;
             Assert.True(msg.Visible);
             Assert.Equal(f.Left + f.Width, msg.Left);

@@ -219,6 +219,10 @@ namespace CheckStock.Tests
             Assert.True(0 < colored(pbHist, black), "candles");
             Assert.True(0 < colored(pbGraph, c => c.R == 255 && c.G == 0 && c.B == 0), "highlighted intraday line");
             Assert.True(0 < colored(pbGraph, c => c.R == 135 && c.G == 206 && c.B == 235), "the other intraday lines");
+            // A line starts at the day's first sample, taken with the index's: two samples draw a segment.
+            toyota.past.RemoveRange(2, 3);
+            sony.past.RemoveRange(2, 3);
+            Assert.True(0 < colored(pbGraph, c => c.R == 135 && c.G == 206 && c.B == 235), "a line from the first sample");
 
             // The wheel and Z step down the list, A steps back; the row after the next gets its
             // history fetched ahead (the stand-in has none, so an empty one).
@@ -419,6 +423,13 @@ namespace CheckStock.Tests
                 "1006 1009",
                 "1006 1008 1009" }, kept);
             Assert.Equal(Color.Yellow, filter.BackColor);
+
+            // The plain lines mark a trade count at a sixth of the minimum or under in red (×).
+            App.get<NumericUpDown>(f, "nudPerformTimes").Value = 100;
+            good.performTimes = 10;
+            string m1 = "", h1 = "", m2 = "", h2 = "", m3 = "", h3 = "";
+            f.isGoodStock(good, int.MinValue, double.MinValue, ref m1, ref h1, ref m2, ref h2, ref m3, ref h3);
+            Assert.Contains("×約定回数=10回(≧100)", m1 + m2 + m3 + h1 + h2 + h3);
             f.Close();
         }
 
@@ -485,6 +496,11 @@ namespace CheckStock.Tests
             order.SelectedIndex = 22;
             Assert.Equal(0, order.SelectedIndex);
             Assert.Contains(App.Messages, m => m.Contains("自動収集リストでのみ、この順番表示が可能です。"));
+
+            // A history day with a previous close of 0 gives no rise: the falling stock stays below.
+            hc[1].yestLast = 0;
+            order.SelectedIndex = 2;
+            Assert.Equal("2001", rows(f)[0].sItem.sCode);
             f.Close();
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -213,6 +214,13 @@ namespace CheckStock.Tests
             Assert.True(App.get<TextBox>(f, "tbConfirm").Enabled);
             Assert.False(App.get<System.Windows.Forms.Timer>(f, "tmrWatch").Enabled);
             Assert.True(File.Exists("data/data.bin"));
+
+            // 株探's surprise results of 5/10 tag the memo 「10日SK」, as the search key offers it.
+            App.set(f, "DtNow", Day);
+            object[] args = { 1, "" };
+            App.call(f, "kabutanSupriseClosingForDays", args);
+            Assert.Contains("株探 【サプライズ決算】 速報2024/05/10 = 1件", (string)args[1]);
+            Assert.StartsWith("10日SK今期最高益を上方修正", ((StockItem)table(f, "ItemHt")["3841"]).myMemo);
             f.Close();
         }
 
@@ -296,13 +304,23 @@ namespace CheckStock.Tests
             StockItem si = twoChecks(f);
             si.firstOnList = DateTime.Now;
             si.targetPrice = 1105;
+            // The volume, 50千 against a 10-day average of 10千, over the 30% chosen.
+            App.get<ComboBox>(f, "cbbxEmergePsMagRate").SelectedIndex = 1;
+            si.performStocks = 50000;
+            si.sUnit = 100;
+            table(f, "ItemUcHt")["3841"] = new StockItemUc { sHist = Enumerable.Range(0, 10).Select(i => new StockHist { performStocks = 10000 }).ToList() };
             string last = lastMail();
 
             cycleAt(f, 300);
             App.set(f, "RequestFastAction", true);
+            // The volume rule reads 午前 or 午後, as Japanese Windows writes the time of day.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("ja-JP");
             tick(f);
             string report = File.ReadAllText("report/rep_emerging.html");
             Assert.Contains("3841,ワイ社", report);
+            Assert.Contains("出来高10日比<b><font size=\"+1\">400%</font></b>", report);
+            Assert.Contains("時間：0前,初登録日時=", App.status(f));
             Assert.Contains("前回より<b><font size=\"+1\">3%</font></b>△上", report);
             Assert.Contains("今がほぼ高値", report);
             Assert.Contains("急騰急落銘柄が検出されました", App.alertText(f));
@@ -315,6 +333,7 @@ namespace CheckStock.Tests
             // Panel 1 reports a stock once a day.
             App.set(f, "RequestFastAction", true);
             tick(f);
+            Thread.CurrentThread.CurrentCulture = culture;
             Assert.Contains("条件1が今日二度目以上検出されました。3841", App.status(f));
             Assert.False(File.Exists("report/rep_emerging.html"));
             f.Close();
@@ -590,6 +609,25 @@ namespace CheckStock.Tests
             App.get<TextBox>(f, "tbMatsuiMyCode").Text = "TESTCODE";
             App.call(f, "resetMatsuiAndOthersWhenDayChanged", Day.AddHours(12));
             Assert.Equal("TESTCODE", App.get<TextBox>(f, "tbMatsuiMyCode").Text);
+
+            // The day's reset, 24 hours on, runs when the clock shows a trading day from 9:00. It
+            // rebuilds the dated search keys with an empty My list too, and starts a My-list
+            // stock's surge counts anew.
+            Tool.MarketStatus now = Tool.getMarketStatus();
+            bool resets = now == Tool.MarketStatus.Open || now == Tool.MarketStatus.Close;
+            ComboBox keys = App.get<ComboBox>(f, "cbbxSearchKey");
+            keys.Items.Add("前日の検索キー");
+            cfg.lastUsed = DateTime.Now.AddDays(-2);
+            Assert.Equal(resets, App.call(f, "resetWhenDayChanged", DateTime.Now));
+            Assert.Equal(resets, !keys.Items.Contains("前日の検索キー"));
+            StockItem mine = new StockItem();
+            mine.sCode = "3841";
+            mine._nEmergeSig = 4;
+            mine._nContinue = 2;
+            table(f, "ItemHtExtracted")["3841"] = mine;
+            cfg.lastUsed = DateTime.Now.AddDays(-2);
+            App.call(f, "resetWhenDayChanged", DateTime.Now);
+            Assert.Equal(resets, mine._nEmergeSig == 0 && mine._nContinue == 0);
             f.Close();
         }
 
@@ -602,6 +640,7 @@ namespace CheckStock.Tests
             ep.psMagRate = "---";
             ep.emergeUpperMC = 500;
             ep.emergeUpperMCUpDnMinus = 1;
+            ep.emergeUpperMCCurMinus = 2;
             ep.emergeLowerMC = 50;
             ep.emergeYestPrice = 200;
             // Combo indexes (open, price, move nBefore+2 back, move nBefore back, high/low), the day's
@@ -643,6 +682,8 @@ namespace CheckStock.Tests
             // A large cap needs 1% less of a move.
             Assert.False(emerges(new[] { 0, 0, 20, 1, 0 }, new[] { 1000, 1015, 1000, 100 }, new[] { 1000, 1015 }));
             Assert.True(emerges(new[] { 0, 0, 20, 1, 0 }, new[] { 1000, 1015, 1000, 600 }, new[] { 1000, 1015 }));
+            // and 2% less over the previous close: 3% up at 1.5%.
+            Assert.True(emerges(new[] { 0, 21, 20, 20, 0 }, new[] { 1000, 1015, 1000, 600 }, new[] { 1015 }));
             // The day's first check can't show a move.
             Assert.True(emerges(new[] { 0, 19, 20, 20, 0 }, new[] { 1000, 1015, 1000, 100 }, new[] { 1015 }));
             Assert.False(emerges(new[] { 0, 19, 20, 1, 0 }, new[] { 1000, 1015, 1000, 100 }, new[] { 1015 }));

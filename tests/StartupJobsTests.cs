@@ -150,6 +150,18 @@ namespace CheckStock.Tests
             Assert.Equal(0, SyneVio.SyneVio.LmitDaysForUse);
             f.Close();
             App.pump();
+
+            // A trial file that can't be written (a link to a folder at its path) ends the start.
+            string folder = Path.Combine(Path.GetTempPath(), "cs-trial-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.Delete(TrialFile);
+            Process.Start("ln", "-s \"" + folder + "\" \"" + TrialFile + "\"").WaitForExit();
+            f = App.start("/share");
+            Directory.Delete(folder);
+            Assert.Contains("設定ファイルの書き込みが出来ませんので終了します。", App.Messages);
+            Assert.False(f.Visible);
+            f.Close();
+            App.pump();
         }
 
         [Fact]
