@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -286,6 +288,10 @@ namespace CheckStock.Tests
             // Not reached yet, and not ticked: left as they are.
             StockItem waiting = add("4444", 620, 600, false, true, "20991231 C");
             StockItem unticked = add("5555", 500, 600, false, false, "20991231 C");
+            // M past its deadline, the price short of the sell or buy target: the mail and the memo
+            // tell of the expiry, not of a target reached.
+            StockItem lateSell = add("6666", 500, 600, true, true, "20200101 M");
+            StockItem lateBuy = add("7777", 700, 600, false, true, "20200101 M");
             App.get<ListBox>(f, "lbData").SelectedIndex = 2;
 
             App.call(f, "autoBuyStocks", my, App.get<Hashtable>(f, "ItemUcHtExtracted"));
@@ -297,7 +303,11 @@ namespace CheckStock.Tests
             Assert.True(waiting.check1);
             Assert.Equal("20991231 C", waiting.myMemo);
             Assert.Equal("20991231 C", unticked.myMemo);
-            Assert.Equal(new[] { "ASF-AB設定：2222,銘柄2222", "ASF-AB設定：3333,銘柄3333", "ASF-指値到達(売)：1111,銘柄1111" }, mailsFrom(from, 3).Select(m => m[0]).OrderBy(t => t));
+            Assert.Equal("期限越え中止。", lateSell.myMemo);
+            Assert.Equal("期限越え中止。", lateBuy.myMemo);
+            List<string[]> mails = mailsFrom(from, 5);
+            Assert.Equal(new[] { "ASF-AB設定：2222,銘柄2222", "ASF-AB設定：3333,銘柄3333", "ASF-指値到達(売)：1111,銘柄1111", "ASF-指値到達(売)：6666,銘柄6666", "ASF-指値到達(買)：7777,銘柄7777" }, mails.Select(m => m[0]).OrderBy(t => t, StringComparer.Ordinal));
+            Assert.All(mails.Where(m => m[0].EndsWith("6666") || m[0].EndsWith("7777")), m => Assert.Contains("<br>\r\n期限越え中止。<br>", m[1]));
             f.Close();
             App.pump();
         }
@@ -333,14 +343,86 @@ namespace CheckStock.Tests
             Assert.StartsWith("AB②④⑤ 【Ｓ高】20分継続、最大差1000単位：6232-ＡＣＳＬ＠", mail[0]);
             Assert.Contains("最大気配差1500単位", mail[1]);
             Assert.True(st.didHagareMail);
+
+            // A stock with a negative buy count is left out: no report (outside trading hours, as
+            // the quote times are of 2024/5/10).
+            App.set(f, "IsMarketOpen", false);
+            App.get<Hashtable>(f, "TokuHt")["3900"] = new StockToku { sCode = "3900", sName = "クラ社", lastTime = st.lastTime, marketCap = 100, sHist = new List<StockHist>() };
+            App.call(f, "reportTokuStocks", false, false);
+            Assert.Contains("3900,クラ社:買い気配が負でしたので除外します。", App.status(f));
+            Assert.False(File.Exists("report/rep_toku.html"));
+
+            // The quote-trend rules show the last buy count against the first in its own slot:
+            // 50 to 70 thousand is 140 %, while the average is 120 % of the first. The report
+            // leaves their text out (isNewABMode), so the rules are called as the report calls them.
+            StockToku trend = new StockToku { sCode = "6232", sName = "ＡＣＳＬ", sType = "信", yestPrice = 600, yorimaePrice844 = 700, yorimaePrice = 700, buyPrice = 700 };
+            Func<string, bool, string, double[], string> rule = (sType, yowaSell, reason, v) =>
+            {
+                trend.sType = sType;
+                trend.kehaiHist = Enumerable.Range(0, 3).Select(i => new KehaiHist { dt = DateTime.Today.AddMinutes(9 * 60 + 12 + i), price = 700, buyStocks = v[i], sellStocks = v[i + 3] }).ToList();
+                object[] args = { trend, false, yowaSell, reason, "", "" };
+                Assert.True((bool)App.call(f, "kehaiHistAutobuy", args));
+                return (string)args[5];
+            };
+            Assert.Contains("平均115%(120%)、最後買い気配数135%以上(140%)", rule("信", false, "", new double[] { 50, 60, 70, 20, 30, 56 }));
+            // The short sell of a lendable stock: 50 to 40 thousand is 80 %, the average 90 %.
+            Assert.Contains("最後買い気配数19%減以下(80%)", rule("貸", true, "決算系", new double[] { 50, 45, 40, 20, 36, 32 }));
+
+            // When new rows fill the first page, paging stops at the last pass's top row on the
+            // next one: 6232 is counted once, for its new row on the first page.
+            App.set(f, "TbMatsuiMyCode", "PAGING");
+            Config used = App.get<Config>(f, "Cfg");
+            used.latestTokuItem = "6232,ＡＣＳＬ,特買,700,10:30";
+            int seen = st.nToku;
+            App.call(f, "kehaiCheckZaraba", 0, 2);
+            Assert.Equal(seen + 1, st.nToku);
+            Assert.Equal("6232,ＡＣＳＬ,特買,700,10:31", used.latestTokuItem);
             f.Close();
             App.pump();
+        }
+
+        /// <summary>
+        /// An SMTP server on a free port that takes every mail and keeps none, for the mails to the
+        /// program's fixed AB address, which the local postfix refuses.
+        /// </summary>
+        static int smtpSink()
+        {
+            TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    try
+                    {
+                        using (TcpClient c = server.AcceptTcpClient())
+                        {
+                            StreamReader r = new StreamReader(c.GetStream());
+                            StreamWriter w = new StreamWriter(c.GetStream()) { NewLine = "\r\n", AutoFlush = true };
+                            w.WriteLine("220 sink");
+                            for (string line = r.ReadLine(); line != null && !line.StartsWith("QUIT"); line = r.ReadLine())
+                            {
+                                if (line.StartsWith("DATA"))
+                                {
+                                    w.WriteLine("354 go on");
+                                    while (line != null && line != ".") line = r.ReadLine();
+                                }
+                                w.WriteLine("250 ok");
+                            }
+                            w.WriteLine("221 bye");
+                        }
+                    }
+                    catch (IOException) { }
+                }
+            }) { IsBackground = true }.Start();
+            return ((IPEndPoint)server.LocalEndpoint).Port;
         }
 
         [Fact]
         public void tokuSellQuoteThatFadesWritesItsBuyCommand()
         {
             Config cfg = mailConfig(newFrom());
+            cfg.smtpPort = smtpSink();
             cfg.matsuiMyCode = "TESTCODE";
             Form1 f = startUsed(cfg);
             App.set(f, "TbMatsuiMyCode", "TESTCODE");
@@ -359,6 +441,33 @@ namespace CheckStock.Tests
 
             App.call(f, "reportSellTokuStocks", false, false);
             Assert.Equal(new[] { "3542,ヴィス,15,DB,876" }, File.ReadAllLines("buycmd.txt", Encoding.GetEncoding("shift_jis")));
+            // The quote-trend block heads the AB mail: its subject has the AB mark.
+            Assert.Contains("【ABAS】特売りAB＠", App.status(f));
+            Assert.True(File.Exists("report/rep_selltoku.html"));
+
+            // A first sample with no buyers: the average sell count is 167 % of the first one, too
+            // many for ⑮, and no AB mail goes.
+            st.kehaiHist = new List<KehaiHist> { new KehaiHist { dt = st.lastTime.AddMinutes(-2), sellStocks = 10, price = 900 }, new KehaiHist { dt = st.lastTime.AddMinutes(-1), sellStocks = 30, price = 900, buyStocks = 30 } };
+            App.get<ListBox>(f, "lbStatus").Items.Clear();
+            App.call(f, "reportSellTokuStocks", false, false);
+            Assert.Contains("特売り＠", App.status(f));
+            Assert.DoesNotContain("【ABAS】", App.status(f));
+
+            // A report of 1000K or more is not mailed, and the last sell report is deleted.
+            st.description = new string('x', 1 << 20);
+            App.call(f, "reportSellTokuStocks", false, false);
+            Assert.Contains("1000KBより多いため、メール送信を中止します。", App.status(f));
+            Assert.False(File.Exists("report/rep_selltoku.html"));
+
+            // When new rows fill the first page, paging stops at the last pass's top row on the
+            // next one: 3542 is counted once, for its new row on the first page.
+            App.set(f, "TbMatsuiMyCode", "PAGING");
+            Config used = App.get<Config>(f, "Cfg");
+            used.latestSellTokuItem = "3542,ヴィス,特売,900,09:15";
+            int seen = st.nToku;
+            App.call(f, "sellKehaiCheckZaraba", 0, 2);
+            Assert.Equal(seen + 1, st.nToku);
+            Assert.Equal("3542,ヴィス,特売,890,09:16", used.latestSellTokuItem);
             f.Close();
             App.pump();
         }
