@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -381,48 +379,10 @@ namespace CheckStock.Tests
             App.pump();
         }
 
-        /// <summary>
-        /// An SMTP server on a free port that takes every mail and keeps none, for the mails to the
-        /// program's fixed AB address, which the local postfix refuses.
-        /// </summary>
-        static int smtpSink()
-        {
-            TcpListener server = new TcpListener(IPAddress.Loopback, 0);
-            server.Start();
-            new Thread(() =>
-            {
-                while (true)
-                {
-                    try
-                    {
-                        using (TcpClient c = server.AcceptTcpClient())
-                        {
-                            StreamReader r = new StreamReader(c.GetStream());
-                            StreamWriter w = new StreamWriter(c.GetStream()) { NewLine = "\r\n", AutoFlush = true };
-                            w.WriteLine("220 sink");
-                            for (string line = r.ReadLine(); line != null && !line.StartsWith("QUIT"); line = r.ReadLine())
-                            {
-                                if (line.StartsWith("DATA"))
-                                {
-                                    w.WriteLine("354 go on");
-                                    while (line != null && line != ".") line = r.ReadLine();
-                                }
-                                w.WriteLine("250 ok");
-                            }
-                            w.WriteLine("221 bye");
-                        }
-                    }
-                    catch (IOException) { }
-                }
-            }) { IsBackground = true }.Start();
-            return ((IPEndPoint)server.LocalEndpoint).Port;
-        }
-
         [Fact]
         public void tokuSellQuoteThatFadesWritesItsBuyCommand()
         {
             Config cfg = mailConfig(newFrom());
-            cfg.smtpPort = smtpSink();
             cfg.matsuiMyCode = "TESTCODE";
             Form1 f = startUsed(cfg);
             App.set(f, "TbMatsuiMyCode", "TESTCODE");
