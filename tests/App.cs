@@ -16,6 +16,8 @@ namespace CheckStock.Tests
     {
         public static readonly List<string> Messages = new List<string>();
         public static DialogResult Answer = DialogResult.OK;
+        /// <summary>Answers for the next message boxes in turn; Answer for any box after them.</summary>
+        public static readonly Queue<DialogResult> Answers = new Queue<DialogResult>();
         static System.Windows.Forms.Timer boxCloser;
         const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
@@ -43,6 +45,7 @@ namespace CheckStock.Tests
         {
             Site.Start();
             Messages.Clear();
+            Answers.Clear();
             Answer = DialogResult.OK;
             if (boxCloser == null)
             {
@@ -63,7 +66,7 @@ namespace CheckStock.Tests
             {
                 if (box.GetType().Name != "MessageBoxForm") continue;
                 Messages.Add((string)box.GetType().GetField("msgbox_text", All).GetValue(box));
-                box.DialogResult = Answer;
+                box.DialogResult = Answers.Count > 0 ? Answers.Dequeue() : Answer;
                 box.Close();
             }
         }

@@ -182,17 +182,9 @@ namespace CheckStock.Tests
         /// <summary>Answers the next message boxes in turn, then OK again.</summary>
         static void answers(params DialogResult[] seq)
         {
-            int start = App.Messages.Count;
-            App.Answer = seq[0];
-            System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
-            t.Interval = 10;
-            t.Tick += (s, e) =>
-            {
-                int n = App.Messages.Count - start;
-                App.Answer = n < seq.Length ? seq[n] : DialogResult.OK;
-                if (seq.Length <= n) t.Stop();
-            };
-            t.Start();
+            App.Answers.Clear();
+            foreach (DialogResult r in seq) App.Answers.Enqueue(r);
+            App.Answer = DialogResult.OK;
         }
 
         [Fact]

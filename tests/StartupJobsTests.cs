@@ -22,11 +22,9 @@ namespace CheckStock.Tests
         static readonly string TrialFile = SyneVio.SyneVio.getSettingPath();
         readonly byte[] savedTrial = File.Exists(TrialFile) ? File.ReadAllBytes(TrialFile) : null;
         readonly int savedDays = SyneVio.SyneVio.LmitDaysForUse;
-        System.Windows.Forms.Timer answerer;
 
         public void Dispose()
         {
-            if (answerer != null) answerer.Stop();
             if (savedTrial != null) File.WriteAllBytes(TrialFile, savedTrial);
             else File.Delete(TrialFile);
             // The dbg arguments set the days in a static field; a new process starts with them again.
@@ -85,13 +83,9 @@ namespace CheckStock.Tests
         // Message boxes answered in turn with answers (the last one for any further box).
         void answers(params DialogResult[] seq)
         {
-            int first = App.Messages.Count;
-            if (answerer != null) answerer.Stop();
-            App.Answer = seq[0];
-            answerer = new System.Windows.Forms.Timer();
-            answerer.Interval = 10;
-            answerer.Tick += (s, e) => App.Answer = seq[Math.Min(App.Messages.Count - first, seq.Length - 1)];
-            answerer.Start();
+            App.Answers.Clear();
+            foreach (DialogResult r in seq) App.Answers.Enqueue(r);
+            App.Answer = seq[seq.Length - 1];
         }
 
         [Fact]
