@@ -17,7 +17,7 @@ namespace CheckStock.Tests
         public static readonly List<string> Messages = new List<string>();
         public static DialogResult Answer = DialogResult.OK;
         /// <summary>Answers for the next message boxes in turn; Answer for any box after them.</summary>
-        public static readonly Queue<DialogResult> Answers = new Queue<DialogResult>();
+        static readonly Queue<DialogResult> Answers = new Queue<DialogResult>();
         static System.Windows.Forms.Timer boxCloser;
         const BindingFlags All = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
@@ -58,6 +58,14 @@ namespace CheckStock.Tests
             f.Show();
             pump(1500);
             return f;
+        }
+
+        /// <summary>Answers the next message boxes with seq in turn, and any box after them with then.</summary>
+        public static void answers(DialogResult then, params DialogResult[] seq)
+        {
+            Answers.Clear();
+            foreach (DialogResult r in seq) Answers.Enqueue(r);
+            Answer = then;
         }
 
         internal static void closeBoxes()

@@ -179,14 +179,6 @@ namespace CheckStock.Tests
                 + "&ey=" + dt.Year + "&em=" + dt.Month + "&ed=" + dt.Day + "&tm=d&p=1";
         }
 
-        /// <summary>Answers the next message boxes in turn, then OK again.</summary>
-        static void answers(params DialogResult[] seq)
-        {
-            App.Answers.Clear();
-            foreach (DialogResult r in seq) App.Answers.Enqueue(r);
-            App.Answer = DialogResult.OK;
-        }
-
         [Fact]
         public void startCollectsFromTheSitesShowsTheCountsAndStopSaves()
         {
@@ -491,7 +483,7 @@ namespace CheckStock.Tests
 
             ComboBox list = App.get<ComboBox>(f, "cbbxDelNow");
             list.SelectedIndex = 2;
-            answers(DialogResult.Yes, DialogResult.No);
+            App.answers(DialogResult.OK, DialogResult.Yes, DialogResult.No);
             App.click(f, "btnDelNow");
             Assert.Contains("時価総額1000億以上なので削除しました：5000億,6578", App.status(f));
             Assert.Null(items["6578"]);
@@ -502,10 +494,10 @@ namespace CheckStock.Tests
 
             // The second box's "Yes" keeps the list; "No" deletes.
             list.SelectedIndex = 1;
-            answers(DialogResult.Yes, DialogResult.Yes);
+            App.answers(DialogResult.OK, DialogResult.Yes, DialogResult.Yes);
             App.click(f, "btnDelNow");
             Assert.NotNull(table(f, "ItemHtExtracted")["6578"]);
-            answers(DialogResult.Yes, DialogResult.No);
+            App.answers(DialogResult.OK, DialogResult.Yes, DialogResult.No);
             App.click(f, "btnDelNow");
             Assert.Null(table(f, "ItemHtExtracted")["6578"]);
             Assert.StartsWith("3841,ワイ社", myList.Text);

@@ -80,14 +80,6 @@ namespace CheckStock.Tests
             App.pump(100);
         }
 
-        // Message boxes answered in turn with answers (the last one for any further box).
-        void answers(params DialogResult[] seq)
-        {
-            App.Answers.Clear();
-            foreach (DialogResult r in seq) App.Answers.Enqueue(r);
-            App.Answer = seq[seq.Length - 1];
-        }
-
         [Fact]
         public void startWithEachArgumentSetsTitlePositionLimitAndReservedStart()
         {
@@ -459,7 +451,7 @@ namespace CheckStock.Tests
             App.click(f, "btnDelList");
             Assert.Contains(status(f), s => s.Contains("削除する監視リストを、左側のプルダウンで選択してください。"));
             target.SelectedIndex = 6;
-            answers(DialogResult.Yes, DialogResult.Yes);
+            App.answers(DialogResult.Yes, DialogResult.Yes);
             App.click(f, "btnDelList");
             Assert.Equal(4, itemHt.Count);
             string[][] kept = {
@@ -468,7 +460,7 @@ namespace CheckStock.Tests
             {
                 Hashtable ht = i <= 3 ? mine : itemHt;
                 target.SelectedIndex = i;
-                answers(DialogResult.Yes, DialogResult.No, DialogResult.OK);
+                App.answers(DialogResult.OK, DialogResult.Yes, DialogResult.No);
                 App.click(f, "btnDelList");
                 Assert.Equal(kept[(i - 1) % 3], ht.Keys.Cast<string>().OrderBy(k => k));
                 Assert.Contains("銘柄削除を実行しました", App.Messages.Last());
